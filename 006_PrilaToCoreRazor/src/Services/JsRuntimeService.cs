@@ -1,0 +1,20 @@
+using Microsoft.JSInterop;
+
+namespace PrilaTo.Core.Razor.Services;
+
+public class JsRuntimeService
+{
+    private readonly IJSRuntime _jsRuntime;
+
+    public JsRuntimeService(IJSRuntime jsRuntime)
+    {
+        _jsRuntime = jsRuntime;
+    }
+
+    public async Task SendMessageToWebViewAsync(string message, object? payload = null)
+    {
+        // The page must define a global sendMessageToWebView function, or the call throws a
+        // JSException.
+        await _jsRuntime.InvokeVoidAsync("sendMessageToWebView", message, payload);
+    }
+}

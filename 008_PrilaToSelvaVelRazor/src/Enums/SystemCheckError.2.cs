@@ -1,0 +1,1 @@
+namespace PrilaTo.SelvaVel.Razor.Enums;

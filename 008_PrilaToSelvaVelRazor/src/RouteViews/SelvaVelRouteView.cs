@@ -1,0 +1,39 @@
+using System.Reflection;
+using Microsoft.AspNetCore.Components;
+using PrilaTo.Core.Razor.Services;
+using PrilaTo.SelvaVel.Razor.Attributes;
+using PrilaTo.SelvaVel.Razor.Pages.Home;
+using PrilaTo.SelvaVel.Razor.Services;
+
+namespace PrilaTo.SelvaVel.Razor.RouteViews;
+
+public class SelvaVelRouteView : RouteView
+{
+    [Inject] private CloudCustomerService CloudCustomerService { get; set; } = null!;
+    [Inject] private LoginService LoginService { get; set; } = null!;
+    [Inject] private NavigationService NavigationService { get; set; } = null!;
+
+    protected override void Render(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
+    {
+        var routeData = RouteData;
+
+        try
+        {
+            routeData.PageType.GetCustomAttribute<Anonymous>();
+
+            if (IsFirstRender(routeData))
+            {
+                NavigationService.NavigateTo("/");
+            }
+        }
+        finally
+        {
+            base.Render(builder);
+        }
+    }
+
+    private bool IsFirstRender(RouteData routeData)
+    {
+        return LoginService.LoggedInUser == null && routeData.PageType != typeof(Home);
+    }
+}
