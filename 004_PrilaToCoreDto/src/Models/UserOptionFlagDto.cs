@@ -98,7 +98,14 @@ namespace PrilaTo.Core.Dto.Models
         ///
         /// -> vehicle manager flags
         /// </summary>
-        VehicleManager = 32768
+        VehicleManager = 32768,
+
+        /// <summary>
+        /// [BIT 16]
+        ///
+        /// -> password of the Active Directory account
+        /// </summary>
+        AdPassword = 65536
     }
 
 }

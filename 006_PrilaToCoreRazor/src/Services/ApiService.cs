@@ -547,9 +547,8 @@ public class ApiService
                 return null;
             }
 
-            // The new response is stored but the expiry is not recomputed, so IsTokenExpired keeps
-            // the old value.
             _authenticateResponse = refreshResponse;
+            _expiresAtUtc = GetTokenExpiryDate(refreshResponse.AccessToken);
             return refreshResponse;
         }
         catch (Exception)

@@ -7,7 +7,7 @@ namespace PrilaTo.Core.Razor.Services;
 /// <summary>
 /// Wraps browser JavaScript calls for storage, time zone, links and culture.
 /// </summary>
-public class JsRuntimeService
+public partial class JsRuntimeService
 {
     private readonly Lazy<Task<IJSObjectReference>> _timeZoneJsModuleTask;
     private readonly IJSRuntime _jsRuntime;

@@ -2,15 +2,8 @@ using Microsoft.JSInterop;
 
 namespace PrilaTo.Core.Razor.Services;
 
-public class JsRuntimeService
+public partial class JsRuntimeService
 {
-    private readonly IJSRuntime _jsRuntime;
-
-    public JsRuntimeService(IJSRuntime jsRuntime)
-    {
-        _jsRuntime = jsRuntime;
-    }
-
     public async Task SendMessageToWebViewAsync(string message, object? payload = null)
     {
         // The page must define a global sendMessageToWebView function, or the call throws a

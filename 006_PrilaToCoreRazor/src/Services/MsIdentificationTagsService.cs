@@ -85,7 +85,7 @@ public class MsIdentificationTagsService
         if (idIdentificationTag <= 0) throw new ArgumentException("Invalid identification tag ID.");
 
         //Delete the identification tag.
-        var response = await _apiService.DeleteAsync($"api.ms/core/identificationtags/{idIdentificationTag}");
+        var response = await _apiService.DeleteAsync($"api.ms/core/identificationtags/{idIdentificationTag}", null!);
         // Any non-success status throws, so the method either returns true or throws, never false.
         if (!response.IsSuccessStatusCode) throw new Exception("Failed to delete identification tag.");
 

@@ -5,7 +5,6 @@ using PrilaTo.Core.Razor.Extensions;
 using PrilaTo.Logging.Dto;
 using PrilaTo.Property.Dto;
 using PrilaTo.Property.Dto.Requests;
-using PrilaTo.Property.Dto.Responses;
 
 namespace PrilaTo.Core.Razor.Services;
 

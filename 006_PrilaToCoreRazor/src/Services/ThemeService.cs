@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using MudBlazor;
 
 namespace PrilaTo.Core.Razor.Services;
 
@@ -7,9 +8,20 @@ namespace PrilaTo.Core.Razor.Services;
 /// </summary>
 public class ThemeService
 {
-    public ThemeService(NavigationManager navigationManager)
+    public ThemeService(NavigationManager navigationManager, ApplicationService applicationService)
     {
+        CurrentTheme = applicationService.DefaultTheme;
     }
+
+    /// <summary>
+    /// The theme in use: the configured DefaultTheme.
+    /// </summary>
+    public MudTheme CurrentTheme { get; }
+
+    /// <summary>
+    /// The palette in use; the layouts show the light one.
+    /// </summary>
+    public Palette CurrentPalette => CurrentTheme.PaletteLight;
 
     public event Action? OnThemeChanged;
 

@@ -7,5 +7,6 @@ public enum ProgressType
 {
     None,
     Horizontal,
-    Vertical
+    Vertical,
+    StepsCount
 }

@@ -1,0 +1,9 @@
+namespace PrilaTo.Auth.Dto.Requests
+{
+    public class AuthenticateRequest
+    {
+        public string Application { get; set; }
+        public int IdUser { get; set; }
+        public string Password { get; set; }
+    }
+}

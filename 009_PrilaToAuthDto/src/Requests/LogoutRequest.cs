@@ -1,0 +1,7 @@
+namespace PrilaTo.Auth.Dto.Requests
+{
+    public class LogoutRequest
+    {
+        public string RefreshToken { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PrilaTo.Auth.Dto.Requests
+{
+    public class RefreshAccessTokenRequest
+    {
+        public string RefreshToken { get; set; }
+    }
+}

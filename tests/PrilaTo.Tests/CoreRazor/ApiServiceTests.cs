@@ -1,0 +1,74 @@
+using System.Net;
+using System.Net.Http.Json;
+using Microsoft.Extensions.DependencyInjection;
+using PrilaTo.Auth.Dto.Requests;
+using PrilaTo.Auth.Dto.Responses;
+using PrilaTo.Core.Dto.Models;
+using PrilaTo.Core.Razor.Services;
+using PrilaTo.Tests.Helpers;
+
+namespace PrilaTo.Tests.CoreRazor;
+
+public class ApiServiceTests
+{
+    private int _refreshes;
+
+    private TestHandler Api(DateTimeOffset firstExpiry) => new(request =>
+    {
+        var path = request.RequestUri!.AbsolutePath.ToLowerInvariant();
+        if (path == "/api.ms/auth/authenticate")
+        {
+            var body = request.Content!.ReadFromJsonAsync<AuthenticateRequest>().Result!;
+            return body.Password == "secret"
+                ? TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(firstExpiry), RefreshToken = "r1" })
+                : TestHandler.Status(HttpStatusCode.Unauthorized);
+        }
+        if (path == "/api.ms/auth/refreshaccesstoken")
+        {
+            _refreshes++;
+            return TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(DateTimeOffset.UtcNow.AddHours(1)), RefreshToken = "r2" });
+        }
+        if (path == "/api.ms/core/users/7")
+            return TestHandler.Json(new UserDto { IdUser = 7, DisplayName = "Anna", UserRightmask = -1 });
+        if (path == "/api.ms/auth/logout")
+            return TestHandler.Status(HttpStatusCode.OK);
+        return TestHandler.Status(HttpStatusCode.NotFound);
+    });
+
+    [Fact]
+    public async Task Login_with_the_right_password_loads_the_user_and_a_wrong_one_is_refused()
+    {
+        using var provider = CoreServices.Build(Api(DateTimeOffset.UtcNow.AddHours(1)));
+        var api = provider.GetRequiredService<ApiService>();
+
+        Assert.Null(await api.Login(7, "wrong", "Tests"));
+        Assert.False(api.IsLoggedIn);
+
+        Assert.NotNull(await api.Login(7, "secret", "Tests"));
+        Assert.True(api.IsLoggedIn);
+        Assert.True(api.IsAdmin);
+        Assert.Equal("Anna", api.GetUserDisplayNameFromClaims());
+
+        var loggedOut = false;
+        api.OnLogout += (_, _) => loggedOut = true;
+        Assert.True(await api.Logout());
+        Assert.True(loggedOut);
+        Assert.False(api.IsLoggedIn);
+    }
+
+    [Fact]
+    public async Task An_expired_token_is_refreshed_once_and_the_new_expiry_holds()
+    {
+        var handler = Api(DateTimeOffset.UtcNow.AddMinutes(-5));
+        using var provider = CoreServices.Build(handler);
+        var api = provider.GetRequiredService<ApiService>();
+
+        // The login itself reads the user with the expired token, which refreshes it.
+        Assert.NotNull(await api.Login(7, "secret", "Tests"));
+        await api.GetAsync<UserDto>("api.ms/core/users/7");
+        await api.GetAsync<UserDto>("api.ms/core/users/7");
+
+        Assert.Equal(1, _refreshes);
+        Assert.Equal("Bearer", handler.Requests.Last().Headers.Authorization!.Scheme);
+    }
+}

@@ -1,0 +1,38 @@
+using System.Net;
+using System.Net.Http.Json;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor.Services;
+using PrilaTo.Core.Razor.Services;
+using PrilaTo.Core.Razor.Settings;
+using PrilaTo.Property.Dto;
+using PrilaTo.Tests.Helpers;
+
+namespace PrilaTo.Tests.CoreRazor;
+
+public class SettingsFieldTests
+{
+    [Fact]
+    public async Task A_select_field_shows_the_stored_choice_by_its_caption()
+    {
+        var handler = new TestHandler(request => CoreServices.SignIn(request)
+            ?? (request.RequestUri!.AbsolutePath == "/api.ms/msproperties/Stock"
+                ? TestHandler.Json(new MsPropertyDto { Name = "Stock", Value = "Lager B" })
+                : TestHandler.Status(HttpStatusCode.NotFound)));
+        var provider = await CoreServices.SignedInAsync(handler);
+        await using var ctx = new BunitContext();
+        ctx.Services.AddSingleton(provider.GetRequiredService<MsPropertyService>());
+        ctx.Services.AddMudServices();
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+
+        ctx.Render<MudBlazor.MudPopoverProvider>();
+        int? chosen = null;
+        var field = ctx.Render<SettingsSelectField<int>>(p => p
+            .Add(x => x.Name, "Stock")
+            .Add(x => x.Items, new Dictionary<int, string> { [1] = "Lager A", [2] = "Lager B" })
+            .Add(x => x.ValueChanged, (int v) => chosen = v));
+
+        field.WaitForAssertion(() => Assert.Equal(2, chosen));
+        Assert.Equal(2, field.Instance.Value);
+    }
+}
