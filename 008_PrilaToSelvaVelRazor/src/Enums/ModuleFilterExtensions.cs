@@ -1,4 +1,4 @@
-using PrilaTo.Shared.SoltaRex.Enums;
+using PrilaTo.Shared.MinesServerCloud.Enums;
 
 namespace PrilaTo.SelvaVel.Razor.Enums
 {

@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components;
 using PrilaTo.Core.Razor.Animations;
 using PrilaTo.Core.Razor.Services;
 using PrilaTo.SelvaVel.Razor.Services;
-using PrilaTo.Shared.SoltaRex.Dtos;
+using PrilaTo.Shared.MinesServerCloud.Dtos;
 using MudBlazor;
 using System;
 using System.Linq;

@@ -1,5 +1,5 @@
 using Microsoft.AspNetCore.Components;
-using PrilaTo.Shared.SoltaRex.Dtos;
+using PrilaTo.Shared.MinesServerCloud.Dtos;
 using MudBlazor;
 
 

@@ -1,5 +1,4 @@
 using PrilaTo.SelvaVel.Razor.Models;
-using PrilaTo.SelvaVel.Razor.Repositories;
 using System.Xml.Serialization;
 
 namespace PrilaTo.SelvaVel.Razor.Services;

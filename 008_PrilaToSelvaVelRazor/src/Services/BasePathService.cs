@@ -1,5 +1,5 @@
-using PrilaTo.Shared.SoltaRex.Dtos;
-using PrilaTo.Shared.SoltaRex.Enums;
+using PrilaTo.Shared.MinesServerCloud.Dtos;
+using PrilaTo.Shared.MinesServerCloud.Enums;
 
 namespace PrilaTo.SelvaVel.Razor.Services;
 

@@ -10,10 +10,11 @@ public class CryptoService : IDisposable
     private readonly Aes _crypto2;
     
     // Static keys
-    private const string KEY1 = "<KEY1_HEX_PLACEHOLDER>";
-    private const string IV1 = "<IV1_HEX_PLACEHOLDER>";
-    private const string KEY2 = "<KEY2_HEX_PLACEHOLDER>";
-    private const string IV2 = "<IV2_HEX_PLACEHOLDER>";
+    // Development values: data that a real installation encrypted can't be read with them.
+    private const string KEY1 = "D3-EC-04-EA-97-50-6E-77-87-05-E3-25-EA-F0-21-F5-EE-F8-8E-C8-DB-A3-BA-D9-9E-AE-5F-98-18-B7-A0-19";
+    private const string IV1 = "D4-67-55-FE-23-CD-5C-7D-F3-8A-EA-ED-A2-FD-B8-6A";
+    private const string KEY2 = "8D-A4-AA-2B-63-DB-48-26-F8-84-00-15-33-A0-E9-6C-40-4C-B2-28-93-74-EB-3E-6C-36-B5-59-07-E2-53-23";
+    private const string IV2 = "88-01-98-AE-E0-A8-32-EE-84-0D-E0-C1-B1-FA-6B-46";
 
     public CryptoService()
     {
@@ -60,12 +61,12 @@ public class CryptoService : IDisposable
         return BitConverter.ToString(ms.ToArray());
     }
     
-    public string Decrypt(string text, bool useCrypto2 = false)
+    public string Decrypt(string text, bool useCrypto2 = false, bool isBase64 = false)
     {
         var selectedCrypto = useCrypto2 ? _crypto2 : _crypto1;
         var decryptor = selectedCrypto.CreateDecryptor();
 
-        using var ms = new MemoryStream(StringToByteArray(text));
+        using var ms = new MemoryStream(isBase64 ? Convert.FromBase64String(text) : StringToByteArray(text));
         using var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read);
         using var sr = new StreamReader(cs);
         

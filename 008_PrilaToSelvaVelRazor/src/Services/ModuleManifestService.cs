@@ -6,8 +6,8 @@ using System.Text.Json;
 using Microsoft.Extensions.Logging;
 
 using PrilaTo.SelvaVel.Razor.Models;
-using PrilaTo.Shared.SoltaRex.Dtos;
-using PrilaTo.Shared.SoltaRex.Enums;
+using PrilaTo.Shared.MinesServerCloud.Dtos;
+using PrilaTo.Shared.MinesServerCloud.Enums;
 
 namespace PrilaTo.SelvaVel.Razor.Services;
 

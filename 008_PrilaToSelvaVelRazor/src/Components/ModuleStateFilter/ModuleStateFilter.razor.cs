@@ -1,6 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using PrilaTo.SelvaVel.Razor.Enums;
-using PrilaTo.Shared.SoltaRex.Dtos;
+using PrilaTo.Shared.MinesServerCloud.Dtos;
 
 namespace PrilaTo.SelvaVel.Razor.Components.ModuleStateFilter
 {

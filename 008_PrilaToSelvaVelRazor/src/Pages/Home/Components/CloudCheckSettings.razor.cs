@@ -4,7 +4,6 @@ using PrilaTo.SelvaVel.Razor.Services;
 using MudBlazor;
 using PrilaTo.Core.Razor.Components;
 using PrilaTo.Core.Razor.Services;
-using PrilaTo.Core.Razor.Helpers;
 using PrilaTo.Core.Razor.Wizard.Components;
 using PrilaTo.Core.Razor.Wizard.Enums;
 using PrilaTo.SelvaVel.Razor.Models;

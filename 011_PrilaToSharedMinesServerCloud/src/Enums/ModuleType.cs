@@ -1,0 +1,8 @@
+namespace PrilaTo.Shared.MinesServerCloud.Enums;
+
+public enum ModuleType
+{
+    App,
+    Customizing,
+    Workflow
+}
