@@ -1,0 +1,183 @@
+using System.Net;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.InteropServices;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using PrilaTo.SelvaVel.Razor.DataAccess;
+using PrilaTo.SelvaVel.Razor.Helpers;
+using PrilaTo.SelvaVel.Razor.Models;
+using PrilaTo.SelvaVel.Razor.Services;
+
+namespace PrilaTo.Tests.Helpers;
+
+/// <summary>
+/// Tests that set up a host-program environment change XDG_DATA_HOME, so they run one at a time.
+/// </summary>
+[CollectionDefinition(Name, DisableParallelization = true)]
+public class HostEnvironmentCollection
+{
+    public const string Name = "HostEnvironment";
+}
+
+/// <summary>
+/// A fact that goes through 008's LongPathHelper (Windows' kernel32): skipped until the kernel32
+/// stand-in is built next to the tests.
+/// </summary>
+public sealed class Kernel32FactAttribute : FactAttribute
+{
+    public Kernel32FactAttribute()
+    {
+        if (!NativeLibrary.TryLoad("kernel32.dll", typeof(LongPathHelper).Assembly, null, out var handle))
+        {
+            Skip = "needs the kernel32 stand-in";
+            return;
+        }
+        NativeLibrary.Free(handle);
+    }
+}
+
+/// <summary>
+/// The User and Properties tables of the host program's database, on EF Core's SQLite provider in
+/// memory.
+/// </summary>
+public sealed class SqliteEasyjobFactory : IDbContextFactory<EasyjobContext>, IDisposable
+{
+    private readonly SqliteConnection _connection = new("Data Source=:memory:");
+
+    public SqliteEasyjobFactory()
+    {
+        _connection.Open();
+        using var context = CreateDbContext();
+        context.Database.EnsureCreated();
+    }
+
+    public EasyjobContext CreateDbContext() =>
+        new(new DbContextOptionsBuilder<EasyjobContext>().UseSqlite(_connection).Options);
+
+    public void Dispose() => _connection.Dispose();
+}
+
+/// <summary>
+/// A throwaway host-program environment where 008's services look for it: setupconfig.xml and
+/// ConnectionSettings.xml under XDG_DATA_HOME, an easyjob.exe of a given version, the share folder
+/// (DataPathShare) and the database (DatabaseVersion). Services come as MauiProgram registers them.
+/// </summary>
+public sealed class HostEnvironment : IDisposable
+{
+    private readonly string? _dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+    private WebApplication? _webApp;
+
+    public string Root { get; } = Directory.CreateTempSubdirectory("prilato-").FullName;
+    public string InstallPath => Path.Combine(Root, "easyjob");
+    public string ShareFolder => Path.Combine(Root, "share");
+    public SqliteEasyjobFactory Database { get; } = new();
+    public CryptoService Crypto { get; } = new();
+
+    public HostEnvironment()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data"));
+        Directory.CreateDirectory(Path.Combine(Root, "data"));
+        Directory.CreateDirectory(InstallPath);
+        Directory.CreateDirectory(ShareFolder);
+        File.WriteAllText(SettingsFile("setupconfig.xml"),
+            $"<InstallConfig><Parameters><Parameter Name=\"InstallPath\">{InstallPath}</Parameter></Parameters></InstallConfig>");
+        File.WriteAllText(SettingsFile("ConnectionSettings.xml"),
+            "<configuration><Data.ConnectionSettings><XmlSerializerSection><ConnectionSettings><Server>127.0.0.1</Server>" +
+            $"<Database>easyjob</Database><TimeOut>5</TimeOut><User>sa</User><EncryptedPassword>{Crypto.Encrypt("sa")}</EncryptedPassword>" +
+            "</ConnectionSettings></XmlSerializerSection></Data.ConnectionSettings></configuration>");
+        WriteEasyjobExe("6.0.0");
+        SetProperty("DatabaseVersion", "6.0.4");
+        SetProperty("DataPathShare", ShareFolder);
+    }
+
+    /// <summary>The code's backslash path is one file name on Linux.</summary>
+    public string SettingsFile(string name) => Path.Combine(Root, "data", @"protonic software\easyjob 6\" + name);
+
+    /// <summary>A .NET assembly whose informational version FileVersionInfo reads as ProductVersion.</summary>
+    public void WriteEasyjobExe(string version)
+    {
+        var assembly = new PersistedAssemblyBuilder(new AssemblyName("easyjob"), typeof(object).Assembly);
+        assembly.SetCustomAttribute(new CustomAttributeBuilder(
+            typeof(AssemblyInformationalVersionAttribute).GetConstructor([typeof(string)])!, [version]));
+        assembly.DefineDynamicModule("easyjob");
+        assembly.Save(Path.Combine(InstallPath, "easyjob.exe"));
+    }
+
+    /// <summary>Sets a row of the Properties table; null removes it.</summary>
+    public void SetProperty(string name, string? value)
+    {
+        using var context = Database.CreateDbContext();
+        context.Propertieses.RemoveRange(context.Propertieses.Where(p => p.Name == name));
+        if (value != null)
+        {
+            context.Propertieses.Add(new Properties { Name = name, Value = value });
+        }
+        context.SaveChanges();
+    }
+
+    /// <summary>Stores the activation info as the host program does: encrypted and base64.</summary>
+    public void Activate(string serverKey, string edition = "3")
+    {
+        var xml = $"<Activation><easyjob><Version>6</Version><ServerKey>{serverKey}</ServerKey></easyjob>" +
+                  $"<License><Options><Option Name=\"Edition\"><Val>{edition}</Val></Option></Options></License></Activation>";
+        SetProperty("ActivateInfo", Convert.ToBase64String(Convert.FromHexString(Crypto.Encrypt(xml).Replace("-", ""))));
+    }
+
+    /// <summary>Starts the host program's WebApp on 127.0.0.1 and returns its address.</summary>
+    public async Task<string> StartWebAppAsync()
+    {
+        var builder = WebApplication.CreateSlimBuilder();
+        builder.WebHost.UseUrls("http://127.0.0.1:0");
+        builder.Logging.ClearProviders();
+        _webApp = builder.Build();
+        _webApp.MapGet("/api.json/Common/GetGlobalWebSettings", () => Results.Ok());
+        await _webApp.StartAsync();
+        return _webApp.Urls.First() + "/";
+    }
+
+    /// <summary>008's services as MauiProgram registers them; the cloud is answered by the handler.</summary>
+    public ServiceProvider Services(HttpMessageHandler? cloud = null)
+    {
+        var services = new ServiceCollection();
+        services.AddLogging();
+        services.AddSingleton<IHttpClientFactory>(new TestHttpClientFactory(cloud ?? new TestHandler(_ => TestHandler.Status(HttpStatusCode.NotFound))));
+        services.AddSingleton<IDbContextFactory<EasyjobContext>>(Database);
+        services.AddScoped<BasePathService>();
+        services.AddScoped<CloudCustomerService>();
+        services.AddScoped<CloudModuleService>();
+        services.AddScoped<DownloadService>();
+        services.AddScoped<InstallService>();
+        services.AddScoped<ZipService>();
+        services.AddScoped<SystemCheckService>();
+        services.AddScoped<SetupConfigService>();
+        services.AddScoped<ConnectionSettingsService>();
+        services.AddScoped<WebAppService>();
+        services.AddScoped<LoginService>();
+        services.AddScoped<CryptoService>();
+        services.AddScoped<PropertiesService>();
+        services.AddScoped<DataShareService>();
+        services.AddScoped<ActivationInfoService>();
+        services.AddScoped<ModuleInformationService>();
+        services.AddScoped<ModuleManifestService>();
+        return services.BuildServiceProvider();
+    }
+
+    public void Dispose()
+    {
+        if (_webApp != null)
+        {
+            _webApp.StopAsync().Wait();
+            _webApp.DisposeAsync().AsTask().Wait();
+        }
+        Database.Dispose();
+        Crypto.Dispose();
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _dataHome);
+        Directory.Delete(Root, true);
+    }
+}
