@@ -21,7 +21,6 @@ HOST_FOLDER='protonic software\easyjob 6\'
 for file in setupconfig.xml ConnectionSettings.xml; do
   [ -f "$INPUT/$file" ] && fill "$INPUT/$file" "$ENV_DIR/data/$HOST_FOLDER$file"
 done
-export XDG_DATA_HOME="$ENV_DIR/data"
 
 # easyjob.exe in the install path: an assembly whose version the system check reads.
 dotnet build "$STUBS/easyjob/easyjob.csproj" -nologo -v q -p:Version="${EASYJOB_VERSION:-6.4.0}" -o "$ENV_DIR/build/easyjob" >/dev/null
@@ -45,6 +44,7 @@ dotnet "$ENV_DIR/build/servers/Servers.dll" --cloud-port 443 --webapp-port "${WE
   --cloud-cert "$ENV_DIR/build/cloud.pem" --cloud-key "$ENV_DIR/build/cloud.key" > "$ENV_DIR/servers.log" 2>&1 &
 echo $! > "$ENV_DIR/servers.pid"
 
+export XDG_DATA_HOME="$ENV_DIR/data"
 export PATH="$STUBS/bin:$PATH"
 export EXPLORER_LOG="$ENV_DIR/explorer.log"
 echo "host-program environment: $ENV_DIR"

@@ -1,7 +1,6 @@
 using System.Net;
 using System.Reflection;
 using System.Reflection.Emit;
-using System.Runtime.InteropServices;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -23,23 +22,6 @@ namespace PrilaTo.Tests.Helpers;
 public class HostEnvironmentCollection
 {
     public const string Name = "HostEnvironment";
-}
-
-/// <summary>
-/// A fact that goes through 008's LongPathHelper (Windows' kernel32): skipped until the kernel32
-/// stand-in is built next to the tests.
-/// </summary>
-public sealed class Kernel32FactAttribute : FactAttribute
-{
-    public Kernel32FactAttribute()
-    {
-        if (!NativeLibrary.TryLoad("kernel32.dll", typeof(LongPathHelper).Assembly, null, out var handle))
-        {
-            Skip = "needs the kernel32 stand-in";
-            return;
-        }
-        NativeLibrary.Free(handle);
-    }
 }
 
 /// <summary>

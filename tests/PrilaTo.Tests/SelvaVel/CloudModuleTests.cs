@@ -56,7 +56,7 @@ public class CloudModuleTests
         Assert.True(File.Exists(Path.Combine(environment.InstallPath, "Kunde.Customizing.manifest")));
     }
 
-    [Kernel32Fact]
+    [Fact]
     public async Task States_follow_the_installed_manifests_and_the_licence_and_reach_the_filters()
     {
         using var environment = new HostEnvironment();
