@@ -2,6 +2,7 @@
 //   EasyjobDatabase <seed.json> <database file>
 // The JSON holds the rows of the tables as EasyjobContext maps them: { "Users": [...], "Properties": [...] }.
 using System.Text.Json;
+using Microsoft.Data.Sqlite;
 using PrilaTo.SelvaVel.Razor.Models;
 using PrilaTo.Stubs.EasyjobDatabase;
 

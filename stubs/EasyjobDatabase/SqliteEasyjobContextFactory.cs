@@ -2,6 +2,7 @@
 // real EasyjobContextFactory does and opens the SQLite file that its Initial Catalog names. A
 // missing file fails as a wrong catalog does.
 using Microsoft.Data.SqlClient;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using PrilaTo.SelvaVel.Razor.DataAccess;
@@ -24,10 +25,4 @@ public class SqliteEasyjobContextFactory(IServiceProvider serviceProvider) : IDb
     public static EasyjobContext Open(string file, SqliteOpenMode mode) => new(new DbContextOptionsBuilder<EasyjobContext>()
         .UseSqlite($"Data Source={file};Mode={mode}")
         .Options);
-}
-
-public enum SqliteOpenMode
-{
-    ReadWrite,
-    ReadWriteCreate
 }

@@ -64,9 +64,6 @@ public class SystemCheckService
             _connectionSettingsService.Initialize();
             SystemCheckChanged?.Invoke(this, EventArgs.Empty);
 
-            await _activationInfoService.InitializeActivationInfoAsync();
-            SystemCheckChanged?.Invoke(this, EventArgs.Empty);
-
             await Task.Delay(_artificialDelay);
 
             if (string.IsNullOrEmpty(_setupConfigService.InstallationPath))
@@ -140,6 +137,8 @@ public class SystemCheckService
                 return;
             }
 
+            // The activation info is read from the database, so only once the database answers.
+            await _activationInfoService.InitializeActivationInfoAsync();
             _dbState = TestState.Success;
             SystemCheckChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -12,6 +12,7 @@ using PrilaTo.SelvaVel.Razor.DataAccess;
 using PrilaTo.SelvaVel.Razor.Helpers;
 using PrilaTo.SelvaVel.Razor.Models;
 using PrilaTo.SelvaVel.Razor.Services;
+using PrilaTo.Stubs.EasyjobDatabase;
 
 namespace PrilaTo.Tests.Helpers;
 
@@ -25,24 +26,23 @@ public class HostEnvironmentCollection
 }
 
 /// <summary>
-/// The User and Properties tables of the host program's database, on EF Core's SQLite provider in
-/// memory.
+/// The User and Properties tables of the host program's database, in a SQLite file as the start's
+/// database stand-in has them.
 /// </summary>
 public sealed class SqliteEasyjobFactory : IDbContextFactory<EasyjobContext>, IDisposable
 {
-    private readonly SqliteConnection _connection = new("Data Source=:memory:");
-
-    public SqliteEasyjobFactory()
+    public SqliteEasyjobFactory(string file)
     {
-        _connection.Open();
-        using var context = CreateDbContext();
+        File = file;
+        using var context = SqliteEasyjobContextFactory.Open(file, SqliteOpenMode.ReadWriteCreate);
         context.Database.EnsureCreated();
     }
 
-    public EasyjobContext CreateDbContext() =>
-        new(new DbContextOptionsBuilder<EasyjobContext>().UseSqlite(_connection).Options);
+    public string File { get; }
 
-    public void Dispose() => _connection.Dispose();
+    public EasyjobContext CreateDbContext() => SqliteEasyjobContextFactory.Open(File, SqliteOpenMode.ReadWrite);
+
+    public void Dispose() => SqliteConnection.ClearAllPools();
 }
 
 /// <summary>
@@ -58,7 +58,7 @@ public sealed class HostEnvironment : IDisposable
     public string Root { get; } = Directory.CreateTempSubdirectory("prilato-").FullName;
     public string InstallPath => Path.Combine(Root, "easyjob");
     public string ShareFolder => Path.Combine(Root, "share");
-    public SqliteEasyjobFactory Database { get; } = new();
+    public SqliteEasyjobFactory Database { get; }
     public CryptoService Crypto { get; } = new();
 
     public HostEnvironment()
@@ -67,16 +67,20 @@ public sealed class HostEnvironment : IDisposable
         Directory.CreateDirectory(Path.Combine(Root, "data"));
         Directory.CreateDirectory(InstallPath);
         Directory.CreateDirectory(ShareFolder);
+        Database = new SqliteEasyjobFactory(Path.Combine(Root, "easyjob6.db"));
         File.WriteAllText(SettingsFile("setupconfig.xml"),
             $"<InstallConfig><Parameters><Parameter Name=\"InstallPath\">{InstallPath}</Parameter></Parameters></InstallConfig>");
-        File.WriteAllText(SettingsFile("ConnectionSettings.xml"),
-            "<configuration><Data.ConnectionSettings><XmlSerializerSection><ConnectionSettings><Server>127.0.0.1</Server>" +
-            $"<Database>easyjob</Database><TimeOut>5</TimeOut><User>sa</User><EncryptedPassword>{Crypto.Encrypt("sa")}</EncryptedPassword>" +
-            "</ConnectionSettings></XmlSerializerSection></Data.ConnectionSettings></configuration>");
+        WriteConnectionSettings(Database.File);
         WriteEasyjobExe("6.0.0");
         SetProperty("DatabaseVersion", "6.0.4");
         SetProperty("DataPathShare", ShareFolder);
     }
+
+    /// <summary>ConnectionSettings.xml whose Database (Initial Catalog) names the SQLite file.</summary>
+    public void WriteConnectionSettings(string database) => File.WriteAllText(SettingsFile("ConnectionSettings.xml"),
+        "<configuration><Data.ConnectionSettings><XmlSerializerSection><ConnectionSettings><Server>localhost</Server>" +
+        $"<Database>{database}</Database><TimeOut>5</TimeOut><User>sa</User><EncryptedPassword>{Crypto.Encrypt("sa")}</EncryptedPassword>" +
+        "</ConnectionSettings></XmlSerializerSection></Data.ConnectionSettings></configuration>");
 
     /// <summary>The code's backslash path is one file name on Linux.</summary>
     public string SettingsFile(string name) => Path.Combine(Root, "data", @"protonic software\easyjob 6\" + name);
@@ -129,7 +133,7 @@ public sealed class HostEnvironment : IDisposable
         var services = new ServiceCollection();
         services.AddLogging();
         services.AddSingleton<IHttpClientFactory>(new TestHttpClientFactory(cloud ?? new TestHandler(_ => TestHandler.Status(HttpStatusCode.NotFound))));
-        services.AddSingleton<IDbContextFactory<EasyjobContext>>(Database);
+        services.AddScoped<IDbContextFactory<EasyjobContext>, SqliteEasyjobContextFactory>();
         services.AddScoped<BasePathService>();
         services.AddScoped<CloudCustomerService>();
         services.AddScoped<CloudModuleService>();

@@ -29,11 +29,12 @@ public class CloudModuleTests
         }).ToList()
     };
 
-    /// <summary>A scope whose services hold what the system check found: setup config, share, activation.</summary>
+    /// <summary>A scope whose services hold what the system check found: setup config, connection settings, share, activation.</summary>
     private static async Task<IServiceProvider> CheckedScopeAsync(ServiceProvider provider)
     {
         var scope = provider.CreateScope().ServiceProvider;
         scope.GetRequiredService<SetupConfigService>().Initialize();
+        scope.GetRequiredService<ConnectionSettingsService>().Initialize();
         await scope.GetRequiredService<DataShareService>().InitializeAsync();
         await scope.GetRequiredService<ActivationInfoService>().InitializeActivationInfoAsync();
         return scope;

@@ -28,7 +28,9 @@ public class CryptoServiceTests
         using var environment = new HostEnvironment();
         environment.Activate("SERVER-KEY-1", edition: "4");
         using var provider = environment.Services();
-        var activation = provider.CreateScope().ServiceProvider.GetRequiredService<ActivationInfoService>();
+        var scope = provider.CreateScope().ServiceProvider;
+        scope.GetRequiredService<ConnectionSettingsService>().Initialize();
+        var activation = scope.GetRequiredService<ActivationInfoService>();
 
         await activation.InitializeActivationInfoAsync();
 

@@ -21,7 +21,9 @@ public class LoginServiceTests
             context.SaveChanges();
         }
         using var provider = environment.Services();
-        var login = provider.CreateScope().ServiceProvider.GetRequiredService<LoginService>();
+        var scope = provider.CreateScope().ServiceProvider;
+        scope.GetRequiredService<ConnectionSettingsService>().Initialize();
+        var login = scope.GetRequiredService<LoginService>();
 
         Assert.Equal(["Anna", "Carla"], (await login.GetAllAdmins()).Select(u => u.DisplayName).Order());
 

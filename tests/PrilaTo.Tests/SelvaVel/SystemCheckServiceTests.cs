@@ -48,6 +48,7 @@ public class SystemCheckServiceTests
         { "no setupconfig.xml", SystemCheckError.InstallationPathNotFound, 0 },
         { "easyjob.exe of version 5", SystemCheckError.UnsupportedVersion, 0 },
         { "no ConnectionSettings.xml", SystemCheckError.ConnectionSettingsNotFound, 0 },
+        { "a catalog with no database file", SystemCheckError.DatabaseConnectionError, 1 },
         { "no DatabaseVersion", SystemCheckError.DatabaseConnectionError, 1 },
         { "no share folder", SystemCheckError.SharedFolderError, 2 },
         { "a WebApp.Url nobody answers", SystemCheckError.WebAppUriError, 3 },
@@ -65,6 +66,7 @@ public class SystemCheckServiceTests
             case "no setupconfig.xml": File.Delete(environment.SettingsFile("setupconfig.xml")); break;
             case "easyjob.exe of version 5": environment.WriteEasyjobExe("5.4.2"); break;
             case "no ConnectionSettings.xml": File.Delete(environment.SettingsFile("ConnectionSettings.xml")); break;
+            case "a catalog with no database file": environment.WriteConnectionSettings(Path.Combine(environment.Root, "none.db")); break;
             case "no DatabaseVersion": environment.SetProperty("DatabaseVersion", null); break;
             case "no share folder": Directory.Delete(environment.ShareFolder); break;
             default: environment.SetProperty("WebApp.Url", webApp + "nowhere/"); break;
