@@ -51,8 +51,8 @@ public static class BlazorWebViewHost
                 options.RootComponents.RegisterForJavaScript(rootComponent.ComponentType!, rootComponent.Selector!);
         });
 
-        // The app's services; MauiAppBuilder.Build adds a no-op logger factory, which would
-        // silence the host's logging.
+        // The app's services, less the no-op logger factory that MauiAppBuilder.Build adds when
+        // none is registered, which would silence the host's logging.
         foreach (var service in BlazorWebViewServiceCollectionExtensions.Services!.Skip(BlazorWebViewServiceCollectionExtensions.Count))
         {
             var implementationType = service.IsKeyedService ? service.KeyedImplementationType : service.ImplementationType;
