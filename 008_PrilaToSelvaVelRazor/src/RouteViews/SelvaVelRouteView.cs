@@ -28,7 +28,9 @@ public class SelvaVelRouteView : RouteView
         }
         finally
         {
-            base.Render(builder);
+            // A page that sends the user back to "/" is not rendered on the way.
+            if (!IsFirstRender(routeData))
+                base.Render(builder);
         }
     }
 

@@ -22,6 +22,8 @@ public partial class Home : IDisposable
     private LoginService LoginService { get; set; } = null!;
     [Inject] 
     private NavigationManager NavigationManager { get; set; } = null!;
+    [Inject]
+    private MsSnackbarService SnackbarService { get; set; } = null!;
     private List<UserDto> Users = [];
     private SystemCheckTimeline _systemCheck = null!;
 
@@ -62,5 +64,10 @@ public partial class Home : IDisposable
     private void LoginSuccess()
     {
         NavigationManager.NavigateTo("/dashboard", false);
+    }
+
+    private void LoginError()
+    {
+        SnackbarService.AddError("Login fehlgeschlagen");
     }
 }
