@@ -10,7 +10,7 @@ public class ZipService
         using var archive = ZipFile.OpenRead(filePath);
         foreach (var entry in archive.Entries)
         {
-            var normalizedEntryName = entry.FullName.Replace('/', '\\');
+            var normalizedEntryName = entry.FullName.Replace('/', Path.DirectorySeparatorChar);
             var destinationPath = Path.Combine(extractPath, normalizedEntryName);
 
             if (IsDirectory(entry.FullName))
@@ -32,7 +32,7 @@ public class ZipService
         using var archive = ZipFile.OpenRead(filePath); // Open the ZIP archive
         foreach (var entry in archive.Entries) // Iterate over each entry
         {
-            var normalizedEntryName = entry.FullName.Replace('/', '\\');
+            var normalizedEntryName = entry.FullName.Replace('/', Path.DirectorySeparatorChar);
             var destinationPath = Path.Combine(extractPath, normalizedEntryName);
 
             if (IsDirectory(entry.FullName)) // Handle directories

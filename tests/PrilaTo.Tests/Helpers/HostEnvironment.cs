@@ -128,6 +128,13 @@ public sealed class HostEnvironment : IDisposable
     {
         var services = new ServiceCollection();
         services.AddLogging();
+        AddServices(services, cloud);
+        return services.BuildServiceProvider();
+    }
+
+    /// <summary>The same into a given collection, e.g. a bUnit context's services.</summary>
+    public void AddServices(IServiceCollection services, HttpMessageHandler? cloud = null)
+    {
         services.AddSingleton<IHttpClientFactory>(new TestHttpClientFactory(cloud ?? new TestHandler(_ => TestHandler.Status(HttpStatusCode.NotFound))));
         services.AddSingleton<IDbContextFactory<EasyjobContext>>(Database);
         services.AddScoped<BasePathService>();
@@ -147,7 +154,14 @@ public sealed class HostEnvironment : IDisposable
         services.AddScoped<ActivationInfoService>();
         services.AddScoped<ModuleInformationService>();
         services.AddScoped<ModuleManifestService>();
-        return services.BuildServiceProvider();
+    }
+
+    /// <summary>Has the scope's services hold what the system check finds: setup config, share, activation.</summary>
+    public static async Task CheckAsync(IServiceProvider scope)
+    {
+        scope.GetRequiredService<SetupConfigService>().Initialize();
+        await scope.GetRequiredService<DataShareService>().InitializeAsync();
+        await scope.GetRequiredService<ActivationInfoService>().InitializeActivationInfoAsync();
     }
 
     public void Dispose()

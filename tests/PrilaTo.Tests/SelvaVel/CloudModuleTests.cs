@@ -1,43 +1,30 @@
-using System.Net;
-using System.Text.Json;
+using AngleSharp.Dom;
+using Bunit;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
 using PrilaTo.SelvaVel.Razor.Enums;
-using PrilaTo.SelvaVel.Razor.Models;
 using PrilaTo.SelvaVel.Razor.Services;
-using PrilaTo.Shared.MinesServerCloud.Dtos;
 using PrilaTo.Shared.MinesServerCloud.Enums;
 using PrilaTo.Tests.Helpers;
+using AppsPage = PrilaTo.SelvaVel.Razor.Pages.Apps.Apps;
+using CustomizingsPage = PrilaTo.SelvaVel.Razor.Pages.Customizings.Customizings;
+using WorkflowsPage = PrilaTo.SelvaVel.Razor.Pages.Workflows.Workflows;
 
 namespace PrilaTo.Tests.SelvaVel;
 
+/// <summary>Module lists (J5): the cloud's modules with their states, filters and search.</summary>
 [Collection(HostEnvironmentCollection.Name)]
 public class CloudModuleTests
 {
-    private static string Licence(CryptoService crypto, int seats) =>
-        crypto.Encrypt(JsonSerializer.Serialize(new LicenceInformation { Seats = seats, ExpirationDate = DateTime.Now.AddYears(1) }));
+    /// <summary>Each row's caption with the texts of its enabled action buttons.</summary>
+    public static Dictionary<string, string> Rows(IRenderedComponent<IComponent> page) =>
+        page.FindAll("tr").Where(r => r.QuerySelector("td[data-label=Aktionen]") != null).ToDictionary(
+            r => r.QuerySelector("h6")!.TextContent.Trim(),
+            r => string.Join(",", r.QuerySelectorAll("td[data-label=Aktionen] button").Where(b => !b.HasAttribute("disabled")).Select(b => b.TextContent.Trim())));
 
-    /// <summary>A cloud module with versions 1.minor.0, licensed with 5 seats.</summary>
-    private static ModuleListItemDto Module(CryptoService crypto, string name, params int[] minors) => new()
-    {
-        GuidModule = Guid.NewGuid(),
-        Namespace = name,
-        Caption = name,
-        ModuleInformation = new ModuleListItemInformationDto { LicenceInformation = Licence(crypto, 5) },
-        ModuleVersions = minors.Select(minor => new ModuleListItemVersionDto
-        {
-            GuidModuleVersion = Guid.NewGuid(), VersionMajor = 1, VersionMinor = minor, Version = $"1.{minor}.0"
-        }).ToList()
-    };
-
-    /// <summary>A scope whose services hold what the system check found: setup config, share, activation.</summary>
-    private static async Task<IServiceProvider> CheckedScopeAsync(ServiceProvider provider)
-    {
-        var scope = provider.CreateScope().ServiceProvider;
-        scope.GetRequiredService<SetupConfigService>().Initialize();
-        await scope.GetRequiredService<DataShareService>().InitializeAsync();
-        await scope.GetRequiredService<ActivationInfoService>().InitializeActivationInfoAsync();
-        return scope;
-    }
+    private static void Click(IRenderedComponent<IComponent> page, string chip) =>
+        page.FindAll("button.mud-chip").First(c => c.QuerySelector(".mud-chip-content")!.TextContent == chip).Click();
 
     [Fact]
     public async Task Manifests_go_to_the_shares_PrilaTo_folder_or_the_host_programs_folder()
@@ -45,9 +32,12 @@ public class CloudModuleTests
         using var environment = new HostEnvironment();
         environment.Activate("SERVER-KEY-1");
         using var provider = environment.Services();
-        var manifests = (await CheckedScopeAsync(provider)).GetRequiredService<ModuleManifestService>();
-        var app = Module(environment.Crypto, "PrilaTo.Apps.Lager", 0);
-        var customizing = Module(environment.Crypto, "Kunde.Customizing", 0);
+        var scope = provider.CreateScope().ServiceProvider;
+        await HostEnvironment.CheckAsync(scope);
+        var manifests = scope.GetRequiredService<ModuleManifestService>();
+        var cloud = new ModuleCloud(environment.Crypto);
+        var app = cloud.Module("PrilaTo.Apps.Lager");
+        var customizing = cloud.Module("Kunde.Customizing", ModuleType.Customizing);
 
         Assert.True(manifests.CreateNewManifestFile(app, app.ModuleVersions[0]));
         Assert.True(manifests.CreateNewManifestFile(customizing, customizing.ModuleVersions[0]));
@@ -61,27 +51,23 @@ public class CloudModuleTests
     {
         using var environment = new HostEnvironment();
         environment.Activate("SERVER-KEY-1");
-        var crypto = environment.Crypto;
-        ModuleListItemDto[] cloud =
-        [
-            Module(crypto, "PrilaTo.Apps.Neu", 0),
-            Module(crypto, "PrilaTo.Apps.Aktuell", 0, 1),
-            Module(crypto, "PrilaTo.Apps.Alt", 0, 1),
-            Module(crypto, "PrilaTo.Apps.Ohne", 0)
-        ];
-        using var provider = environment.Services(new TestHandler(request => request.RequestUri!.AbsolutePath switch
-        {
-            "/v1/activations" => TestHandler.Json(new ActivationResponseDto { CustomerName = "Kunde", GuidCustomer = Guid.NewGuid() }),
-            "/v1/ModuleListItems" => TestHandler.Json(cloud),
-            _ => TestHandler.Status(HttpStatusCode.NotFound)
-        }));
-        var scope = await CheckedScopeAsync(provider);
+        var cloud = new ModuleCloud(environment.Crypto);
+        cloud.Module("PrilaTo.Apps.Neu");
+        var aktuell = cloud.Module("PrilaTo.Apps.Aktuell", minors: [0, 1]);
+        var alt = cloud.Module("PrilaTo.Apps.Alt", minors: [0, 1]);
+        var ohne = cloud.Module("PrilaTo.Apps.Ohne");
+        var abgelaufen = cloud.Module("PrilaTo.Apps.Abgelaufen");
+        using var provider = environment.Services(cloud.Handler);
+        var scope = provider.CreateScope().ServiceProvider;
+        await HostEnvironment.CheckAsync(scope);
         var manifests = scope.GetRequiredService<ModuleManifestService>();
-        Assert.True(manifests.CreateNewManifestFile(cloud[1], cloud[1].ModuleVersions[1]));
-        Assert.True(manifests.CreateNewManifestFile(cloud[2], cloud[2].ModuleVersions[0]));
-        Assert.True(manifests.CreateNewManifestFile(cloud[3], cloud[3].ModuleVersions[0]));
-        cloud[3].ModuleInformation.LicenceInformation = Licence(crypto, seats: 0);
-        Assert.True(await scope.GetRequiredService<CloudCustomerService>().LoginAsync("api-key"));
+        Assert.True(manifests.CreateNewManifestFile(aktuell, aktuell.ModuleVersions[1]));
+        Assert.True(manifests.CreateNewManifestFile(alt, alt.ModuleVersions[0]));
+        Assert.True(manifests.CreateNewManifestFile(ohne, ohne.ModuleVersions[0]));
+        Assert.True(manifests.CreateNewManifestFile(abgelaufen, abgelaufen.ModuleVersions[0]));
+        ohne.ModuleInformation.LicenceInformation = cloud.Licence(seats: 0);
+        abgelaufen.ModuleInformation.LicenceInformation = cloud.Licence(5, DateTime.Now.AddDays(-1));
+        Assert.True(await scope.GetRequiredService<CloudCustomerService>().LoginAsync(ModuleCloud.ApiKey));
 
         var states = (await scope.GetRequiredService<CloudModuleService>().RefreshModulesAsync()).ToDictionary(m => m.Namespace, m => m.State);
 
@@ -89,9 +75,53 @@ public class CloudModuleTests
         Assert.Equal(ModuleListState.UpToDate, states["PrilaTo.Apps.Aktuell"]);
         Assert.Equal(ModuleListState.UpdateAvailable, states["PrilaTo.Apps.Alt"]);
         Assert.Equal(ModuleListState.LicenseInvalid, states["PrilaTo.Apps.Ohne"]);
+        Assert.Equal(ModuleListState.LicenseInvalid, states["PrilaTo.Apps.Abgelaufen"]);
         string[] Filtered(ModuleFilter filter) => states.Where(s => s.Value == filter.ToModuleListState()).Select(s => s.Key).ToArray();
         Assert.Equal(["PrilaTo.Apps.Aktuell"], Filtered(ModuleFilter.Active));
         Assert.Equal(["PrilaTo.Apps.Neu"], Filtered(ModuleFilter.Inactive));
         Assert.Equal(["PrilaTo.Apps.Alt"], Filtered(ModuleFilter.UpdateAvailable));
+    }
+
+    [Fact]
+    public async Task Pages_list_their_modules_with_state_buttons_filter_chips_badge_and_search()
+    {
+        using var environment = new HostEnvironment();
+        environment.Activate("SERVER-KEY-1");
+        var cloud = new ModuleCloud(environment.Crypto);
+        cloud.Module("PrilaTo.Apps.Neu");
+        var aktuell = cloud.Module("PrilaTo.Apps.Aktuell");
+        var alt = cloud.Module("PrilaTo.Apps.Alt", minors: [0, 1]);
+        var ohne = cloud.Module("PrilaTo.Apps.Ohne");
+        ohne.ModuleInformation.LicenceInformation = cloud.Licence(seats: 0);
+        cloud.Module("Kunde.Customizing", ModuleType.Customizing, ModulePath.SharedCustomizing);
+        cloud.Module("Kunde.Workflow", ModuleType.Workflow, ModulePath.SharedCustomizing);
+        await using var ctx = await cloud.ContextAsync(environment);
+        var manifests = ctx.Services.GetRequiredService<ModuleManifestService>();
+        Assert.True(manifests.CreateNewManifestFile(aktuell, aktuell.ModuleVersions[0]));
+        Assert.True(manifests.CreateNewManifestFile(alt, alt.ModuleVersions[0]));
+        ctx.Render<MudPopoverProvider>();
+
+        IRenderedComponent<IComponent> apps = ctx.Render<AppsPage>();
+
+        apps.WaitForAssertion(() => Assert.Equal(new Dictionary<string, string>
+        {
+            ["PrilaTo.Apps.Neu"] = "Aktivieren", ["PrilaTo.Apps.Aktuell"] = "Deaktivieren",
+            ["PrilaTo.Apps.Alt"] = "Updaten", ["PrilaTo.Apps.Ohne"] = ""
+        }, Rows(apps)));
+        Assert.Equal("1", apps.Find(".mud-badge").TextContent.Trim());
+        Click(apps, "Aktiviert");
+        Assert.Equal(["PrilaTo.Apps.Aktuell"], Rows(apps).Keys);
+        Click(apps, "Deaktiviert");
+        Assert.Equal(["PrilaTo.Apps.Neu", "PrilaTo.Apps.Ohne"], Rows(apps).Keys.Order());
+        Click(apps, "Update verfügbar");
+        Assert.Equal(["PrilaTo.Apps.Alt"], Rows(apps).Keys);
+        Click(apps, "Alle");
+        apps.Find("input").Input("neu");
+        apps.WaitForAssertion(() => Assert.Equal(["PrilaTo.Apps.Neu"], Rows(apps).Keys));
+
+        IRenderedComponent<IComponent> customizings = ctx.Render<CustomizingsPage>();
+        customizings.WaitForAssertion(() => Assert.Equal(["Kunde.Customizing"], Rows(customizings).Keys));
+        IRenderedComponent<IComponent> workflows = ctx.Render<WorkflowsPage>();
+        workflows.WaitForAssertion(() => Assert.Equal(["Kunde.Workflow"], Rows(workflows).Keys));
     }
 }
