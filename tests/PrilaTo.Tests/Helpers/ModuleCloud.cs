@@ -65,6 +65,19 @@ public class ModuleCloud
         return module;
     }
 
+    /// <summary>
+    /// For a short run from behind the check: saves rendered markup into the folder that
+    /// PRILATO_MARKUP names, when it is set.
+    /// </summary>
+    public static void Save(string name, string markup)
+    {
+        if (Environment.GetEnvironmentVariable("PRILATO_MARKUP") is { Length: > 0 } folder)
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, name), markup);
+        }
+    }
+
     private HttpResponseMessage Answer(HttpRequestMessage request)
     {
         var path = request.RequestUri!.AbsolutePath;

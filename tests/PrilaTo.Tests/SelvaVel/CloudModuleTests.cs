@@ -108,6 +108,7 @@ public class CloudModuleTests
             ["PrilaTo.Apps.Neu"] = "Aktivieren", ["PrilaTo.Apps.Aktuell"] = "Deaktivieren",
             ["PrilaTo.Apps.Alt"] = "Updaten", ["PrilaTo.Apps.Ohne"] = ""
         }, Rows(apps)));
+        ModuleCloud.Save("apps.html", apps.Markup);
         Assert.Equal("1", apps.Find(".mud-badge").TextContent.Trim());
         Click(apps, "Aktiviert");
         Assert.Equal(["PrilaTo.Apps.Aktuell"], Rows(apps).Keys);

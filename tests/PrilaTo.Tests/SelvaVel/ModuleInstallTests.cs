@@ -54,6 +54,7 @@ public class ModuleInstallTests
         var (apps, dialogs) = Open(ctx, "PrilaTo.Apps.Lager", "Aktivieren");
 
         dialogs.WaitForAssertion(() => Assert.Contains("Modul erfolgreich installiert", dialogs.Markup));
+        ModuleCloud.Save("installer-success.html", dialogs.Markup);
         Assert.Equal("1.1.0", Installed(environment, lager));
         Assert.True(File.Exists(Path.Combine(environment.ShareFolder, "PrilaTo", lager.Namespace, lager.Namespace + ".manifest")));
         Assert.Equal("1", ctx.Services.GetRequiredService<PropertiesService>().GetProperties("PrilaTo.SelvaVel.ApiNeedsRestart")?.Value);
