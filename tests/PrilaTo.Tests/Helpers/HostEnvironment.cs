@@ -127,6 +127,13 @@ public sealed class HostEnvironment : IDisposable
     public ServiceProvider Services(HttpMessageHandler? cloud = null)
     {
         var services = new ServiceCollection();
+        AddServices(services, cloud);
+        return services.BuildServiceProvider();
+    }
+
+    /// <summary>The same registrations into a given collection, e.g. a bUnit context's services.</summary>
+    public void AddServices(IServiceCollection services, HttpMessageHandler? cloud = null)
+    {
         services.AddLogging();
         services.AddSingleton<IHttpClientFactory>(new TestHttpClientFactory(cloud ?? new TestHandler(_ => TestHandler.Status(HttpStatusCode.NotFound))));
         services.AddSingleton<IDbContextFactory<EasyjobContext>>(Database);
@@ -147,7 +154,6 @@ public sealed class HostEnvironment : IDisposable
         services.AddScoped<ActivationInfoService>();
         services.AddScoped<ModuleInformationService>();
         services.AddScoped<ModuleManifestService>();
-        return services.BuildServiceProvider();
     }
 
     public void Dispose()

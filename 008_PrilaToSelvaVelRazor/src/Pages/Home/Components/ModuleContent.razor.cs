@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using PrilaTo.Core.Razor.Wizard.Components;
+using PrilaTo.Core.Razor.Wizard.Enums;
 using System.Security.Cryptography;
 using PrilaTo.Shared.MinesServerCloud.Dtos;
 using PrilaTo.Core.Razor.Services;
@@ -90,6 +91,12 @@ public class ModuleContent : ComponentBase
                         textBuilder.AddMarkupContent(18, "\r\n                    MinesModules\r\n                ");
                     }));
                     stackBuilder.CloseComponent();
+                    stackBuilder.OpenComponent<MudButton>(19);
+                    stackBuilder.AddComponentParameter(20, nameof(MudButton.Variant), Variant.Filled);
+                    stackBuilder.AddComponentParameter(21, nameof(MudButton.Color), Color.Primary);
+                    stackBuilder.AddComponentParameter(22, nameof(MudButton.OnClick), EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, InstallPlattform));
+                    stackBuilder.AddComponentParameter(23, nameof(MudButton.ChildContent), (RenderFragment)(textBuilder => textBuilder.AddContent(24, "Plattform installieren")));
+                    stackBuilder.CloseComponent();
                 }));
                 itemBuilder.CloseComponent();
             }));
@@ -126,8 +133,11 @@ public class ModuleContent : ComponentBase
             CloseOnEscapeKey = true,
             MaxWidth = MaxWidth.Medium
         };
-        // This awaits only the dialog being shown, not its result, so nothing here runs after the
-        // install finishes.
-        await DialogService.ShowAsync<InstallerDialog>("MinesModules Plattform installieren", parameters, options);
+        // The step passes once the Installer closes from its success view.
+        var dialog = await DialogService.ShowAsync<InstallerDialog>("MinesModules Plattform installieren", parameters, options);
+        if (await dialog.Result is { Canceled: false })
+        {
+            ParentWizardStep.TestState = TestState.Successful;
+        }
     }
 }

@@ -1,0 +1,67 @@
+using System.Net;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using PrilaTo.Core.Razor.Extensions;
+using PrilaTo.SelvaVel.Razor.Layouts;
+using PrilaTo.SelvaVel.Razor.Pages.Diagnose;
+using PrilaTo.SelvaVel.Razor.Pages.Shop;
+using PrilaTo.SelvaVel.Razor.Pages.Support;
+using PrilaTo.SelvaVel.Razor.Services;
+using PrilaTo.Shared.MinesServerCloud.Dtos;
+using PrilaTo.Tests.Helpers;
+
+namespace PrilaTo.Tests.SelvaVel;
+
+[Collection(HostEnvironmentCollection.Name)]
+public class NavigationTests
+{
+    /// <summary>A bUnit context with the library's and 008's services as MauiProgram registers them.</summary>
+    internal static BunitContext Context(HostEnvironment environment, HttpMessageHandler? cloud = null)
+    {
+        var ctx = new BunitContext();
+        ctx.Services.AddPrilaToApplication(o => o.ApplicationName = "Tests");
+        environment.AddServices(ctx.Services, cloud);
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        return ctx;
+    }
+
+    [Theory]
+    [InlineData(typeof(Diagnose), "Finde heraus, wo es Probleme geben könnte", "Ereignisse und Fehlermeldungen")]
+    [InlineData(typeof(Shop), "Finde Easyjob-Erweiterungen", "Coming soon...")]
+    [InlineData(typeof(Support), "Wenn du mal nicht weiter weißt", "Support")]
+    public async Task Each_page_shows_its_content(Type page, string heading, string content)
+    {
+        using var environment = new HostEnvironment();
+        await using var ctx = Context(environment);
+
+        var rendered = ctx.Render(b => { b.OpenComponent(0, page); b.CloseComponent(); });
+
+        Assert.Contains(heading, rendered.Markup);
+        Assert.Contains(content, rendered.Markup);
+    }
+
+    [Fact]
+    public async Task The_drawer_links_each_page_and_opens_apps_and_customizings_after_the_cloud_activation()
+    {
+        using var environment = new HostEnvironment();
+        environment.Activate("SERVER-KEY-1");
+        var cloud = new TestHandler(request => request.RequestUri!.AbsolutePath == "/v1/activations"
+            ? TestHandler.Json(new ActivationResponseDto { CustomerName = "Kunde", GuidCustomer = Guid.NewGuid() })
+            : TestHandler.Status(HttpStatusCode.NotFound));
+        await using var ctx = Context(environment, cloud);
+        var layout = ctx.Render<DefaultLayout>(p => p.Add(x => x.Body, (RenderFragment)(b => b.AddContent(0, "Seite"))));
+        string[] Enabled() => layout.FindAll("a.mud-nav-link[href]").Select(a => a.GetAttribute("href")!).ToArray();
+
+        Assert.Contains("Seite", layout.Markup);
+        Assert.Equal(["/dashboard", "/apps", "/customizings", "/workflows", "/reports", "/navigators", "/odf"],
+            layout.FindComponents<MudBlazor.MudNavLink>().Select(l => l.Instance.Href));
+        Assert.Equal(["/dashboard"], Enabled());
+
+        await ctx.Services.GetRequiredService<ActivationInfoService>().InitializeActivationInfoAsync();
+        Assert.True(await ctx.Services.GetRequiredService<CloudCustomerService>().LoginAsync("KEY-1"));
+
+        layout.WaitForAssertion(() => Assert.Equal(["/dashboard", "/apps", "/customizings"], Enabled()));
+        Assert.Equal(4, layout.FindAll(".mud-nav-link").Count(a => a.TextContent.Contains("Coming soon ...")));
+    }
+}
