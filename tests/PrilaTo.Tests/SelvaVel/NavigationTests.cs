@@ -58,6 +58,7 @@ public class NavigationTests
             layout.FindComponents<MudBlazor.MudNavLink>().Select(l => l.Instance.Href));
         Assert.Equal(["/dashboard"], Enabled());
 
+        ctx.Services.GetRequiredService<ConnectionSettingsService>().Initialize();
         await ctx.Services.GetRequiredService<ActivationInfoService>().InitializeActivationInfoAsync();
         Assert.True(await ctx.Services.GetRequiredService<CloudCustomerService>().LoginAsync("KEY-1"));
 
