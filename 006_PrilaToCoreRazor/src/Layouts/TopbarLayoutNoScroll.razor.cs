@@ -37,7 +37,7 @@ public partial class TopbarLayoutNoScroll : LayoutComponentBase, IDisposable
     {
         // forceLoad makes the browser do a full reload of the login page, so in-memory component
         // state is discarded.
-        NavigationManager.NavigateTo("login", forceLoad: true);
+        NavigationManager.NavigateTo("WasmLogin", forceLoad: true);
         Snackbar.Add("Sie wurden erfolgreich abgemeldet.", Severity.Info);
     }
 
