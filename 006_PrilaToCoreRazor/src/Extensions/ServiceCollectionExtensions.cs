@@ -46,13 +46,17 @@ public static class ServiceCollectionExtensions
         // it as a dependency would capture one scope's instance.
         services.AddScoped<MsSnackbarService>();
         services.AddSingleton<MsWorkflowService>();
-        services.AddSingleton<WebView2CommunicationService>();
-        services.AddSingleton<JsRuntimeService>();
+        // These call the page's JavaScript, so they live per page (scope) as IJSRuntime does.
+        services.AddScoped<WebView2CommunicationService>();
+        services.AddScoped<JsRuntimeService>();
         services.AddSingleton<ApiService>();
-        services.AddSingleton<LocalizationService>();   
+        services.AddScoped<LocalizationService>();   
         services.AddSingleton<INativeAlertService, NativeAlertService>();
         services.AddSingleton<AnimatedIconService>();
         services.AddSingleton<MsShortCutService>();
+        services.AddSingleton<MsIdentificationTagsService>();
+        services.AddSingleton<MsBarcodeService>();
+        services.AddSingleton<ServiceTypeService>();
         
         services.AddSingleton<EasyjobColorsService>();
         

@@ -18,18 +18,24 @@ public partial class JsRuntimeService
         
         // The time zone module is imported once, on first use, and the same task is reused
         // afterwards.
-        _timeZoneJsModuleTask = new Lazy<Task<IJSObjectReference>>(() => _jsRuntime.InvokeAsync<IJSObjectReference>("import", "./js/timezone.js").AsTask());
+        _timeZoneJsModuleTask = new Lazy<Task<IJSObjectReference>>(() => _jsRuntime.InvokeAsync<IJSObjectReference>("import", "./_content/PrilaTo.Core.Razor/js/timezone.js").AsTask());
 
-        // Blocks the constructor on a JavaScript call; a null result becomes an empty string, so
-        // both flags are false.
-        UserAgent = _jsRuntime.InvokeAsync<string>("getUserAgent").Result ?? string.Empty;
+        // Asks the page without blocking: the page's answer comes back on the dispatcher that
+        // builds this service, so waiting for it here would never end. Until it arrives, and when
+        // it is null, the user agent is empty and both flags are false.
+        _ = ReadUserAgentAsync();
+    }
+
+    private async Task ReadUserAgentAsync()
+    {
+        UserAgent = await _jsRuntime.InvokeAsync<string>("getUserAgent") ?? string.Empty;
         IsWebView2 = UserAgent.Contains("wv2");
         IsHeadless = UserAgent.Contains("Mozilla/5.0 (Headless;");
     }
     
-    public string UserAgent { get; }
-    public bool IsWebView2 { get; }
-    public bool IsHeadless { get; }
+    public string UserAgent { get; private set; } = string.Empty;
+    public bool IsWebView2 { get; private set; }
+    public bool IsHeadless { get; private set; }
 
     /// <summary>
     /// Sets a persistent value in the local storage
@@ -38,8 +44,8 @@ public partial class JsRuntimeService
     /// <param name="value">The value to store in browser - can be any (serializable) type</param>
     public async ValueTask SetLocalStorage<T>(string key, T value)
     {
-        // The value is passed through JS interop serialization before storage.
-        await _jsRuntime.InvokeVoidAsync("localStorage.setItem", key, value);
+        // Stored as JSON, the form GetLocalStorage reads back.
+        await _jsRuntime.InvokeVoidAsync("localStorage.setItem", key, JsonSerializer.Serialize(value));
     }
 
     /// <summary>
