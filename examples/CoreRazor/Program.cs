@@ -31,6 +31,8 @@ builder.Services.AddScoped(_ => new HttpClient());
 
 var app = builder.Build();
 
+// An unknown address gets the host page, whose router shows the library's 404 view.
+app.UseStatusCodePagesWithReExecute("/");
 app.UseAntiforgery();
 app.MapStaticAssets();
 app.MapRazorComponents<App>()

@@ -51,8 +51,8 @@ public static class Endpoints
         {
             lock (gate)
             {
-                if (string.IsNullOrWhiteSpace(tag.Value) || store.IdentificationTags.Any(t => t.Value.Equals(tag.Value, StringComparison.OrdinalIgnoreCase)))
-                    return Results.Conflict();
+                if (string.IsNullOrWhiteSpace(tag.Value)) return Results.BadRequest();
+                if (store.IdentificationTags.Any(t => t.Value.Equals(tag.Value, StringComparison.OrdinalIgnoreCase))) return Results.Conflict();
                 if ((tag.IdStockItem > 0 ? Item(tag.IdStockItem) is null : Type(tag.IdStockType) is null)) return Results.BadRequest();
                 tag.IdIdentificationTag = store.IdentificationTags.Select(t => t.IdIdentificationTag).DefaultIfEmpty().Max() + 1;
                 store.IdentificationTags.Add(Shape(tag, false));
