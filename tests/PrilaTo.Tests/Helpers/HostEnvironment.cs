@@ -6,8 +6,11 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.AspNetCore.Components.WebView.Maui;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;
+using PrilaTo.SelvaVel.Maui;
 using PrilaTo.SelvaVel.Razor.DataAccess;
 using PrilaTo.SelvaVel.Razor.Helpers;
 using PrilaTo.SelvaVel.Razor.Models;
@@ -136,28 +139,18 @@ public sealed class HostEnvironment : IDisposable
         return services.BuildServiceProvider();
     }
 
-    /// <summary>The same into a given collection, e.g. a bUnit context's services.</summary>
+    /// <summary>
+    /// The same into a given collection, e.g. a bUnit context's services: those that the program's
+    /// own start (MauiProgram) registers after AddMauiBlazorWebView, as the host takes them, with
+    /// the cloud answered by the handler and the database on the start's SQLite stand-in.
+    /// </summary>
     public void AddServices(IServiceCollection services, HttpMessageHandler? cloud = null)
     {
-        services.AddSingleton<IHttpClientFactory>(new TestHttpClientFactory(cloud ?? new TestHandler(_ => TestHandler.Status(HttpStatusCode.NotFound))));
-        services.AddScoped<IDbContextFactory<EasyjobContext>, SqliteEasyjobContextFactory>();
-        services.AddScoped<BasePathService>();
-        services.AddScoped<CloudCustomerService>();
-        services.AddScoped<CloudModuleService>();
-        services.AddScoped<DownloadService>();
-        services.AddScoped<InstallService>();
-        services.AddScoped<ZipService>();
-        services.AddScoped<SystemCheckService>();
-        services.AddScoped<SetupConfigService>();
-        services.AddScoped<ConnectionSettingsService>();
-        services.AddScoped<WebAppService>();
-        services.AddScoped<LoginService>();
-        services.AddScoped<CryptoService>();
-        services.AddScoped<PropertiesService>();
-        services.AddScoped<DataShareService>();
-        services.AddScoped<ActivationInfoService>();
-        services.AddScoped<ModuleInformationService>();
-        services.AddScoped<ModuleManifestService>();
+        MauiProgram.CreateMauiApp();
+        foreach (var service in BlazorWebViewServiceCollectionExtensions.Services!.Skip(BlazorWebViewServiceCollectionExtensions.Count))
+            services.Add(service);
+        services.Replace(ServiceDescriptor.Singleton<IHttpClientFactory>(new TestHttpClientFactory(cloud ?? new TestHandler(_ => TestHandler.Status(HttpStatusCode.NotFound)))));
+        services.Replace(ServiceDescriptor.Scoped<IDbContextFactory<EasyjobContext>, SqliteEasyjobContextFactory>());
     }
 
     /// <summary>Has the scope's services hold what the system check finds: setup config, connection settings, share, activation.</summary>

@@ -109,7 +109,6 @@ public class ModuleCloud
     {
         var ctx = new BunitContext();
         ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        ctx.Services.AddPrilaToApplication(o => o.ApplicationName = "Tests");
         environment.AddServices(ctx.Services, Handler);
         await HostEnvironment.CheckAsync(ctx.Services);
         Assert.True(await ctx.Services.GetRequiredService<CloudCustomerService>().LoginAsync(ApiKey));

@@ -1,8 +1,10 @@
 using System.Net;
+using PrilaTo.Tests.Helpers;
 using WebViewHost;
 
 namespace PrilaTo.Tests.Host;
 
+[Collection(HostEnvironmentCollection.Name)]
 public class StartTests
 {
     [Fact]

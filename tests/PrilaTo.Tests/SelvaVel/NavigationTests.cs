@@ -20,7 +20,6 @@ public class NavigationTests
     internal static BunitContext Context(HostEnvironment environment, HttpMessageHandler? cloud = null)
     {
         var ctx = new BunitContext();
-        ctx.Services.AddPrilaToApplication(o => o.ApplicationName = "Tests");
         environment.AddServices(ctx.Services, cloud);
         ctx.JSInterop.Mode = JSRuntimeMode.Loose;
         return ctx;
