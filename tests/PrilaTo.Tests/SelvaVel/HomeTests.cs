@@ -1,0 +1,75 @@
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using PrilaTo.SelvaVel.Maui;
+using PrilaTo.SelvaVel.Razor.Models;
+using PrilaTo.Tests.Helpers;
+
+namespace PrilaTo.Tests.SelvaVel;
+
+/// <summary>"/" and the dashboard through the program's Routes, as a user of the app meets them.</summary>
+[Collection(HostEnvironmentCollection.Name)]
+public class HomeTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    [Fact]
+    public async Task A_broken_input_shows_its_message_and_the_retry_checks_again()
+    {
+        using var environment = new HostEnvironment();
+        environment.SetProperty("WebApp.Url", await environment.StartWebAppAsync());
+        Directory.Delete(environment.ShareFolder);
+        await using var ctx = NavigationTests.Context(environment);
+
+        var routes = ctx.Render<Routes>();
+        routes.WaitForAssertion(() => Assert.Contains("Die Netzwerkfreigabe konnte nicht gefunden oder beschrieben werden", routes.Markup), Wait);
+
+        Directory.CreateDirectory(environment.ShareFolder);
+        routes.Find(".mud-alert button").Click();
+        routes.WaitForAssertion(() => Assert.Contains("Einloggen", routes.Markup), Wait);
+        Assert.DoesNotContain("Systemcheck fehlgeschlagen", routes.Markup);
+    }
+
+    [Fact]
+    public async Task A_stranger_is_sent_home_where_only_admins_log_in_with_their_password_to_the_dashboard()
+    {
+        using var environment = new HostEnvironment();
+        var webApp = await environment.StartWebAppAsync();
+        environment.SetProperty("WebApp.Url", webApp);
+        using (var context = environment.Database.CreateDbContext())
+        {
+            context.Users.AddRange(
+                new User { IdUser = 1, DisplayName = "Anna", Password = environment.Crypto.Encrypt("admin"), UserRightmask = -1 },
+                new User { IdUser = 2, DisplayName = "Bernd", Password = environment.Crypto.Encrypt("admin"), UserRightmask = 7 });
+            context.SaveChanges();
+        }
+        await using var ctx = NavigationTests.Context(environment);
+        var navigation = ctx.Services.GetRequiredService<NavigationManager>();
+        navigation.NavigateTo("/dashboard");
+
+        var routes = ctx.Render<Routes>();
+
+        // Not logged in: back to "/", where the check passes and the login form offers the admins.
+        Assert.Equal("/", navigation.ToBaseRelativePath(navigation.Uri).Insert(0, "/"));
+        routes.WaitForElement(".mud-select .mud-input-control", Wait).MouseDown();
+        Assert.Equal(["Anna"], routes.WaitForElements(".mud-list-item", Wait).Select(i => i.TextContent.Trim()));
+        routes.Find(".mud-list-item").Click();
+
+        routes.Find("input[type=password]").Input("falsch");
+        routes.FindAll("button").Single(b => b.TextContent.Contains("Einloggen")).Click();
+        routes.WaitForAssertion(() => Assert.Contains("Login fehlgeschlagen", routes.Markup), Wait);
+        Assert.EndsWith("/", navigation.Uri);
+
+        routes.Find("input[type=password]").Input("admin");
+        routes.FindAll("button").Single(b => b.TextContent.Contains("Einloggen")).Click();
+        routes.WaitForAssertion(() => Assert.Matches("Willkommen im SolviVik Installer Dashboard, <strong[^>]*>Anna</strong>", routes.Markup), Wait);
+        Assert.EndsWith("/dashboard", navigation.Uri);
+
+        // The dashboard shows what the check found of the host program.
+        routes.WaitForAssertion(() =>
+        {
+            foreach (var fact in new[] { "6.0.0", "localhost", environment.Database.File, "6.0.4", environment.ShareFolder, webApp })
+                Assert.Contains(fact, routes.Markup);
+        }, Wait);
+    }
+}
