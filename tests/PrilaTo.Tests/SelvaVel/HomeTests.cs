@@ -3,6 +3,9 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using PrilaTo.SelvaVel.Maui;
 using PrilaTo.SelvaVel.Razor.Models;
+using PrilaTo.SelvaVel.Razor.Pages.Dashboard.Components;
+using PrilaTo.SelvaVel.Razor.Services;
+using PrilaTo.Shared.MinesServerCloud.Dtos;
 using PrilaTo.Tests.Helpers;
 
 namespace PrilaTo.Tests.SelvaVel;
@@ -71,5 +74,55 @@ public class HomeTests
             foreach (var fact in new[] { "6.0.0", "localhost", environment.Database.File, "6.0.4", environment.ShareFolder, webApp })
                 Assert.Contains(fact, routes.Markup);
         }, Wait);
+    }
+
+    /// <summary>Types into the field; MudForm judges its fields 300 ms later, as a user's click comes.</summary>
+    private static async Task TypeAsync<T>(IRenderedComponent<T> root, string text) where T : IComponent
+    {
+        root.Find("input").Input(text);
+        await Task.Delay(1000);
+    }
+
+    /// <summary>Waits until the button whose text ends so (after its icon) is enabled, then clicks it.</summary>
+    private static void Click<T>(IRenderedComponent<T> root, string text) where T : IComponent =>
+        root.WaitForAssertion(() =>
+        {
+            var button = root.FindAll("button").Single(b => b.TextContent.Trim().EndsWith(text));
+            Assert.False(button.HasAttribute("disabled"));
+            button.Click();
+        }, Wait);
+
+    [Fact]
+    public async Task The_dashboard_sends_the_api_key_to_the_cloud_says_when_it_is_refused_and_resets_a_stored_one()
+    {
+        using var environment = new HostEnvironment();
+        environment.Activate("SERVER-KEY-1");
+        var customer = false;
+        var cloud = new TestHandler(request => request.RequestUri!.AbsolutePath == "/v1/activations" && customer
+            ? TestHandler.Json(new ActivationResponseDto { CustomerName = "Musterbühne", GuidCustomer = Guid.NewGuid() })
+            : TestHandler.Status(System.Net.HttpStatusCode.Forbidden));
+        await using var ctx = NavigationTests.Context(environment, cloud);
+        await HostEnvironment.CheckAsync(ctx.Services);
+        var dialogs = ctx.Render<MudBlazor.MudDialogProvider>();
+        var snackbars = ctx.Render<MudBlazor.MudSnackbarProvider>();
+        var info = ctx.Render<CloudInfo>();
+        string? StoredKey() => ctx.Services.GetRequiredService<PropertiesService>().GetProperties("PrilaTo.SelvaVel.ApiKey")?.Value;
+
+        // The cloud stand-in refuses every activation; the page says so and stores nothing.
+        await TypeAsync(info, "KEY-1");
+        Click(info, "API-Key testen und speichern");
+        snackbars.WaitForAssertion(() => Assert.Equal("Prüfung fehlgeschlagen", snackbars.Find(".mud-snackbar h3").TextContent), Wait);
+        Assert.True(string.IsNullOrEmpty(StoredKey()));
+
+        // From behind the licence check: a paying customer's key is stored, then reset.
+        customer = true;
+        await TypeAsync(info, "KEY-1");
+        Click(info, "API-Key testen und speichern");
+        info.WaitForAssertion(() => Assert.Contains("Musterbühne", info.Find("table").TextContent), Wait);
+        Assert.Equal("KEY-1", environment.Crypto.Decrypt(StoredKey()!));
+
+        Click(info, "Api-Key zurücksetzen");
+        Click(dialogs, "Zurücksetzen");
+        info.WaitForAssertion(() => Assert.Equal(string.Empty, StoredKey()), Wait);
     }
 }
