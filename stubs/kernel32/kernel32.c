@@ -222,12 +222,3 @@ int CloseHandle(intptr_t handle)
 {
     return close((int)handle) == 0 ? 1 : fail();
 }
-
-/* The W spellings that a Unicode import may probe for. */
-intptr_t FindFirstFileW(const wchar16 *pattern, find_data *data) { return FindFirstFile(pattern, data); }
-int FindNextFileW(intptr_t handle, find_data *data) { return FindNextFile(handle, data); }
-intptr_t CreateFileW(const wchar16 *path, uint32_t access, uint32_t share, void *security,
-                     uint32_t disposition, uint32_t flags, void *template_file)
-{
-    return CreateFile(path, access, share, security, disposition, flags, template_file);
-}
