@@ -56,15 +56,15 @@ public class HomeTests
         Assert.Equal("/", navigation.ToBaseRelativePath(navigation.Uri).Insert(0, "/"));
         routes.WaitForElement(".mud-select .mud-input-control", Wait).MouseDown();
         Assert.Equal(["Anna"], routes.WaitForElements(".mud-list-item", Wait).Select(i => i.TextContent.Trim()));
-        routes.Find(".mud-list-item").Click();
+        routes.WaitForAssertion(() => routes.Find(".mud-list-item").Click(), Wait);
 
         routes.Find("input[type=password]").Input("falsch");
-        routes.FindAll("button").Single(b => b.TextContent.Contains("Einloggen")).Click();
+        TestHomeTests.Click(routes, "Einloggen");
         routes.WaitForAssertion(() => Assert.Contains("Login fehlgeschlagen", routes.Markup), Wait);
         Assert.EndsWith("/", navigation.Uri);
 
         routes.Find("input[type=password]").Input("admin");
-        routes.FindAll("button").Single(b => b.TextContent.Contains("Einloggen")).Click();
+        TestHomeTests.Click(routes, "Einloggen");
         routes.WaitForAssertion(() => Assert.Matches("Willkommen im SolviVik Installer Dashboard, <strong[^>]*>Anna</strong>", routes.Markup), Wait);
         Assert.EndsWith("/dashboard", navigation.Uri);
 
@@ -82,15 +82,6 @@ public class HomeTests
         root.Find("input").Input(text);
         await Task.Delay(1000);
     }
-
-    /// <summary>Waits until the button whose text ends so (after its icon) is enabled, then clicks it.</summary>
-    private static void Click<T>(IRenderedComponent<T> root, string text) where T : IComponent =>
-        root.WaitForAssertion(() =>
-        {
-            var button = root.FindAll("button").Single(b => b.TextContent.Trim().EndsWith(text));
-            Assert.False(button.HasAttribute("disabled"));
-            button.Click();
-        }, Wait);
 
     [Fact]
     public async Task The_dashboard_sends_the_api_key_to_the_cloud_says_when_it_is_refused_and_resets_a_stored_one()
@@ -110,19 +101,19 @@ public class HomeTests
 
         // The cloud stand-in refuses every activation; the page says so and stores nothing.
         await TypeAsync(info, "KEY-1");
-        Click(info, "API-Key testen und speichern");
+        TestHomeTests.Click(info, "API-Key testen und speichern");
         snackbars.WaitForAssertion(() => Assert.Equal("Prüfung fehlgeschlagen", snackbars.Find(".mud-snackbar h3").TextContent), Wait);
         Assert.True(string.IsNullOrEmpty(StoredKey()));
 
         // From behind the licence check: a paying customer's key is stored, then reset.
         customer = true;
         await TypeAsync(info, "KEY-1");
-        Click(info, "API-Key testen und speichern");
+        TestHomeTests.Click(info, "API-Key testen und speichern");
         info.WaitForAssertion(() => Assert.Contains("Musterbühne", info.Find("table").TextContent), Wait);
         Assert.Equal("KEY-1", environment.Crypto.Decrypt(StoredKey()!));
 
-        Click(info, "Api-Key zurücksetzen");
-        Click(dialogs, "Zurücksetzen");
+        TestHomeTests.Click(info, "Api-Key zurücksetzen");
+        TestHomeTests.Click(dialogs, "Zurücksetzen");
         info.WaitForAssertion(() => Assert.Equal(string.Empty, StoredKey()), Wait);
     }
 }

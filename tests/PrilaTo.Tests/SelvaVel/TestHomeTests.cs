@@ -28,7 +28,7 @@ public class TestHomeTests
     }
 
     /// <summary>Waits until the button with the text is shown and enabled, then clicks it.</summary>
-    private static void Click<T>(IRenderedComponent<T> root, string text) where T : IComponent =>
+    internal static void Click<T>(IRenderedComponent<T> root, string text) where T : IComponent =>
         root.WaitForAssertion(() =>
         {
             var button = root.FindAll("button").Single(b => b.TextContent.Contains(text));
@@ -72,13 +72,13 @@ public class TestHomeTests
         // System check, with the link that opens the share folder.
         home.WaitForAssertion(() => Assert.Contains("vorbildlich konfiguriert", home.Markup), wait);
         home.FindAll("a").Single(a => a.TextContent.Contains(environment.ShareFolder)).Click();
-        Assert.Equal([environment.ShareFolder], opener.Opened);
+        home.WaitForAssertion(() => Assert.Equal([environment.ShareFolder], opener.Opened), wait);
         Click(home, "Weiter");
 
         // Login as an admin.
         Assert.Equal("Login", wizard.CurrentStep!.Heading);
         home.WaitForElement(".mud-select .mud-input-control", wait).MouseDown();
-        popovers.WaitForElement(".mud-list-item").Click();
+        popovers.WaitForAssertion(() => popovers.Find(".mud-list-item").Click(), wait);
         home.Find("input[type=password]").Input("admin");
         Click(home, "Einloggen");
 
