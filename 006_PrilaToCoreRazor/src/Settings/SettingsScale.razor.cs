@@ -47,15 +47,16 @@ public partial class SettingsScale
             value = await MsPropertyService.GetDecimalAsync(Name);
         }
 
-        // A null result leaves _loading true, so the skeleton stays and the slider is never shown.
+        // A null result keeps the current Value, which then is the baseline the slider shows.
         if(value != null)
         {
             Value = (decimal)value;
-            // Apply and Reset buttons compare against this baseline, so it must match the loaded
-            // value.
-            _initialValue = Value;
-            _loading = false;
         }
+
+        // Apply and Reset buttons compare against this baseline, so it must match the loaded
+        // value.
+        _initialValue = Value;
+        _loading = false;
 
         StateHasChanged();
     }
