@@ -164,7 +164,7 @@ public class ApiService
         // Se il token è scaduto provo a rinnovarlo, se non riesco ritorno false
         if (IsTokenExpired())
         {
-            if(await TryRefreshTokenAsync(_authenticateResponse!.RefreshToken) == null)
+            if(await TryRefreshTokenAsync() == null)
             {
                 return false;
             }

@@ -13,20 +13,29 @@ public class ApiServiceTests
 {
     private int _refreshes;
 
-    private TestHandler Api(DateTimeOffset firstExpiry) => new(request =>
+    private readonly HashSet<string> _spent = new();
+
+    /// <summary>Spends each refresh token once, as the API does, and answers a spent one with 401.</summary>
+    private TestHandler Api(DateTimeOffset firstExpiry) => new(async request =>
     {
         var path = request.RequestUri!.AbsolutePath.ToLowerInvariant();
         if (path == "/api.ms/auth/authenticate")
         {
-            var body = request.Content!.ReadFromJsonAsync<AuthenticateRequest>().Result!;
+            var body = (await request.Content!.ReadFromJsonAsync<AuthenticateRequest>())!;
             return body.Password == "secret"
                 ? TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(firstExpiry), RefreshToken = "r1" })
                 : TestHandler.Status(HttpStatusCode.Unauthorized);
         }
         if (path == "/api.ms/auth/refreshaccesstoken")
         {
-            _refreshes++;
-            return TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(DateTimeOffset.UtcNow.AddHours(1)), RefreshToken = "r2" });
+            var token = (await request.Content!.ReadFromJsonAsync<RefreshAccessTokenRequest>())!.RefreshToken;
+            await Task.Delay(50);
+            lock (_spent)
+            {
+                if (!_spent.Add(token)) return TestHandler.Status(HttpStatusCode.Unauthorized);
+                _refreshes++;
+                return TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(DateTimeOffset.UtcNow.AddHours(1)), RefreshToken = "r" + (_refreshes + 1) });
+            }
         }
         if (path == "/api.ms/core/users/7")
             return TestHandler.Json(new UserDto { IdUser = 7, DisplayName = "Anna", UserRightmask = -1 });
@@ -70,5 +79,21 @@ public class ApiServiceTests
 
         Assert.Equal(1, _refreshes);
         Assert.Equal("Bearer", handler.Requests.Last().Headers.Authorization!.Scheme);
+    }
+
+    [Fact]
+    public async Task Two_checks_at_once_after_the_expiry_keep_the_session()
+    {
+        using var provider = CoreServices.Build(Api(DateTimeOffset.UtcNow.AddSeconds(2)));
+        var api = provider.GetRequiredService<ApiService>();
+        Assert.NotNull(await api.Login(7, "secret", "Tests"));
+        var loggedOut = false;
+        api.OnLogout += (_, _) => loggedOut = true;
+        await Task.Delay(TimeSpan.FromSeconds(2.1));
+
+        var checks = await Task.WhenAll(api.IsLoggedInAsync(), api.IsLoggedInAsync());
+
+        Assert.Equal([true, true], checks);
+        Assert.False(loggedOut);
     }
 }
