@@ -6,6 +6,7 @@ using MudBlazor;
 using MudBlazor.Services;
 using PrilaTo.Core.Dto.Models;
 using PrilaTo.Core.Razor.Images;
+using PrilaTo.Core.Razor.Pages.WasmLogin;
 using PrilaTo.Core.Razor.Services;
 using PrilaTo.Core.Razor.UserRights;
 using PrilaTo.Tests.Helpers;
@@ -77,6 +78,19 @@ public class ComponentJobTests
         Assert.Equal("http://api.test/api.ms/core/shortcuts/images/1", handler.Requests.Last().RequestUri!.ToString());
     }
 
+    [Fact]
+    public async Task The_login_page_asks_for_the_users_of_the_configured_application()
+    {
+        var handler = new TestHandler(_ => TestHandler.Json(new[] { Ben }));
+        using var provider = CoreServices.Build(handler);
+        await using var ctx = Context(provider, handler);
+
+        var page = ctx.Render<WasmLogin>();
+
+        page.WaitForAssertion(() => Assert.Contains(handler.Requests, r => r.RequestUri!.PathAndQuery == "/api.ms/Auth/users?application=Tests"));
+        Assert.DoesNotContain(handler.Requests, r => r.RequestUri!.Query == "?application=");
+    }
+
     private static BunitContext Context(ServiceProvider provider, TestHandler handler)
     {
         var ctx = new BunitContext();
@@ -87,6 +101,10 @@ public class ComponentJobTests
         ctx.Services.AddSingleton(provider.GetRequiredService<UserService>());
         ctx.Services.AddSingleton(provider.GetRequiredService<MsUserRightService>());
         ctx.Services.AddSingleton(provider.GetRequiredService<MsShortCutService>());
+        ctx.Services.AddSingleton(provider.GetRequiredService<ApiService>());
+        ctx.Services.AddSingleton(provider.GetRequiredService<ApplicationService>());
+        ctx.Services.AddSingleton(provider.GetRequiredService<MsLoggingService<WasmLogin>>());
+        ctx.Services.AddScoped<MsSnackbarService>();
         ctx.Services.AddSingleton<IVibratorService>(new NoVibrator());
         ctx.Render<MudPopoverProvider>();
         return ctx;

@@ -20,6 +20,7 @@ public class WasmLogin : ComponentBase
     [Inject] private MsLoggingService<global::PrilaTo.Core.Razor.Pages.WasmLogin.WasmLogin> MsLoggingService { get; set; } = null!;
     [Inject] private MsSnackbarService MsSnackbarService { get; set; } = null!;
     [Inject] private ApiService ApiService { get; set; } = null!;
+    [Inject] private ApplicationService ApplicationService { get; set; } = null!;
     [Parameter] public string ReturnUri { get; set; } = string.Empty;
     /// <summary>
     /// Used both to fetch the users and as the login component's application, so both always refer
@@ -149,6 +150,12 @@ public class WasmLogin : ComponentBase
 
     protected override async Task OnInitializedAsync()
     {
+        // With no application given, the one the caller configured is used.
+        if (string.IsNullOrEmpty(Application))
+        {
+            Application = ApplicationService.ApplicationName;
+        }
+
         await LoadUsers();
     }
 
