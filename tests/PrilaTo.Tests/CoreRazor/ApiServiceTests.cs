@@ -11,8 +11,6 @@ namespace PrilaTo.Tests.CoreRazor;
 
 public class ApiServiceTests
 {
-    private int _refreshes;
-
     private readonly HashSet<string> _spent = new();
 
     /// <summary>Spends each refresh token once, as the API does, and answers a spent one with 401.</summary>
@@ -33,8 +31,7 @@ public class ApiServiceTests
             lock (_spent)
             {
                 if (!_spent.Add(token)) return TestHandler.Status(HttpStatusCode.Unauthorized);
-                _refreshes++;
-                return TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(DateTimeOffset.UtcNow.AddHours(1)), RefreshToken = "r" + (_refreshes + 1) });
+                return TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(DateTimeOffset.UtcNow.AddHours(1)), RefreshToken = "r" + (_spent.Count + 1) });
             }
         }
         if (path == "/api.ms/core/users/7")
@@ -77,7 +74,7 @@ public class ApiServiceTests
         await api.GetAsync<UserDto>("api.ms/core/users/7");
         await api.GetAsync<UserDto>("api.ms/core/users/7");
 
-        Assert.Equal(1, _refreshes);
+        Assert.Equal(1, _spent.Count);
         Assert.Equal("Bearer", handler.Requests.Last().Headers.Authorization!.Scheme);
     }
 

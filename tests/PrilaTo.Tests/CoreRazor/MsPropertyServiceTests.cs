@@ -12,7 +12,7 @@ namespace PrilaTo.Tests.CoreRazor;
 public class MsPropertyServiceTests
 {
     /// <summary>Stores what is posted and answers it back by name, as the API does.</summary>
-    private static TestHandler PropertyApi(Dictionary<string, MsPropertyDto> store) => new(request =>
+    internal static TestHandler PropertyApi(Dictionary<string, MsPropertyDto> store) => new(request =>
     {
         if (CoreServices.SignIn(request) is { } signIn) return signIn;
         var path = request.RequestUri!.AbsolutePath;

@@ -6,7 +6,6 @@ using MudBlazor.Services;
 using PrilaTo.Core.Razor.Services;
 using PrilaTo.Core.Razor.Settings;
 using PrilaTo.Property.Dto;
-using PrilaTo.Property.Dto.Requests;
 using PrilaTo.Tests.Helpers;
 
 namespace PrilaTo.Tests.CoreRazor;
@@ -20,12 +19,7 @@ public class SettingsFieldTests
             ?? (request.RequestUri!.AbsolutePath == "/api.ms/msproperties/Stock"
                 ? TestHandler.Json(new MsPropertyDto { Name = "Stock", Value = "Lager B" })
                 : TestHandler.Status(HttpStatusCode.NotFound)));
-        var provider = await CoreServices.SignedInAsync(handler);
-        await using var ctx = new BunitContext();
-        ctx.Services.AddSingleton(provider.GetRequiredService<MsPropertyService>());
-        ctx.Services.AddMudServices();
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-
+        await using var ctx = Context(await CoreServices.SignedInAsync(handler));
         ctx.Render<MudBlazor.MudPopoverProvider>();
         int? chosen = null;
         var field = ctx.Render<SettingsSelectField<int>>(p => p
@@ -40,26 +34,24 @@ public class SettingsFieldTests
     [Fact]
     public async Task A_per_user_scale_with_no_stored_value_shows_the_slider_and_stores_the_change_for_the_user()
     {
-        var posted = new List<MsPropertyDto>();
-        var handler = new TestHandler(request =>
-        {
-            if (CoreServices.SignIn(request) is { } signIn) return signIn;
-            if (request.RequestUri!.AbsolutePath != "/api.ms/msproperties") return TestHandler.Status(HttpStatusCode.NotFound);
-            posted.Add(request.Content!.ReadFromJsonAsync<SetMsPropertyRequest>().Result!.MsPropertyDto);
-            return TestHandler.Status(HttpStatusCode.OK);
-        });
-        var provider = await CoreServices.SignedInAsync(handler);
-        await using var ctx = new BunitContext();
-        ctx.Services.AddSingleton(provider.GetRequiredService<MsPropertyService>());
-        ctx.Services.AddMudServices();
-        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        var store = new Dictionary<string, MsPropertyDto>();
+        await using var ctx = Context(await CoreServices.SignedInAsync(MsPropertyServiceTests.PropertyApi(store)));
 
         var scale = ctx.Render<SettingsScale>(p => p.Add(x => x.Name, "Scale").Add(x => x.Caption, "Schriftgröße").Add(x => x.UserSetting, true));
 
         scale.WaitForAssertion(() => Assert.Empty(scale.FindAll(".mud-skeleton")));
         scale.Find("input[type=range]").Input("1.1");
         scale.FindAll("button").Single(b => b.TextContent.Contains("Anwenden")).Click();
-        scale.WaitForAssertion(() => Assert.Equal(1, Assert.Single(posted).IdUser));
-        Assert.Equal("1.1", posted[0].Value);
+        scale.WaitForAssertion(() => Assert.Equal(1, Assert.Single(store).Value.IdUser));
+        Assert.Equal("1.1", store["Scale"].Value);
+    }
+
+    private static BunitContext Context(ServiceProvider provider)
+    {
+        var ctx = new BunitContext();
+        ctx.Services.AddSingleton(provider.GetRequiredService<MsPropertyService>());
+        ctx.Services.AddMudServices();
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        return ctx;
     }
 }
