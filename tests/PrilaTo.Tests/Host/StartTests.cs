@@ -1,4 +1,5 @@
 using System.Net;
+using Microsoft.Extensions.DependencyInjection;
 using PrilaTo.Tests.Helpers;
 using WebViewHost;
 
@@ -21,5 +22,20 @@ public class StartTests
         Assert.Contains("_framework/blazor.server.js", page);
         Assert.Contains("Blazor.rootComponents.add(document.querySelector('#app'), '#app'", page);
         Assert.Equal(HttpStatusCode.OK, hub.StatusCode);
+    }
+
+    [Fact]
+    public async Task A_closed_scope_leaves_the_shared_HttpClient_handler_to_the_next_scope()
+    {
+        using var environment = new HostEnvironment();
+        var webApp = await environment.StartWebAppAsync();
+        using var provider = environment.Services();
+
+        foreach (var page in new[] { "closed", "next" })
+        {
+            using var scope = provider.CreateScope();
+            var response = await scope.ServiceProvider.GetRequiredService<HttpClient>().GetAsync(webApp + "api.json/Common/GetGlobalWebSettings");
+            Assert.True(response.IsSuccessStatusCode, page);
+        }
     }
 }

@@ -63,13 +63,13 @@ public static class MauiProgram
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
         // One handler is shared by every scoped HttpClient, so connections are pooled across
-        // scopes.
+        // scopes; a client disposed with its scope leaves the handler to the others.
         var handler = new HttpClientHandler
         {
             ServerCertificateCustomValidationCallback = (message, cert, chain, errors) => errors == System.Net.Security.SslPolicyErrors.None
         };
 
-        builder.Services.AddScoped<HttpClient>(sp => new HttpClient(handler));
+        builder.Services.AddScoped<HttpClient>(sp => new HttpClient(handler, disposeHandler: false));
 
         // Scoped, so each Blazor scope gets its own factory instance.
         builder.Services.AddScoped<IDbContextFactory<EasyjobContext>, EasyjobContextFactory>();
