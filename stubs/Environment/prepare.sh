@@ -4,7 +4,8 @@
 #   . stubs/Environment/prepare.sh [input folder]
 # Input files: setupconfig.xml, ConnectionSettings.xml and seed.json (the database's rows); a file
 # left out is missing in the run. @ENV@ in them becomes the run's folder. EASYJOB_VERSION sets the
-# version of the easyjob.exe stand-in (default 6.4.0).
+# version of the easyjob.exe stand-in (default 6.4.0), WEBAPP_PORT and WEBAPP_PATH the WebApp's port
+# (default 5081) and the path it lives under (default none).
 # Sets XDG_DATA_HOME (where the app looks for the two XML files), SSL_CERT_FILE (trusts the cloud
 # stand-in's certificate), PATH (the explorer.exe stand-in) and PRILATO_ENV (the run's folder).
 set -e
@@ -40,7 +41,7 @@ grep -q ' cloud-api.example$' /etc/hosts || echo '127.0.0.1 cloud-api.example' >
 cat /etc/ssl/certs/ca-certificates.crt "$ENV_DIR/build/cloud.pem" > "$ENV_DIR/build/trust.pem"
 export SSL_CERT_FILE="$ENV_DIR/build/trust.pem"
 dotnet build "$STUBS/Servers/Servers.csproj" -nologo -v q -o "$ENV_DIR/build/servers" >/dev/null
-dotnet "$ENV_DIR/build/servers/Servers.dll" --cloud-port 443 --webapp-port "${WEBAPP_PORT:-5081}" \
+dotnet "$ENV_DIR/build/servers/Servers.dll" --cloud-port 443 --webapp-port "${WEBAPP_PORT:-5081}" ${WEBAPP_PATH:+--webapp-path "$WEBAPP_PATH"} \
   --cloud-cert "$ENV_DIR/build/cloud.pem" --cloud-key "$ENV_DIR/build/cloud.key" > "$ENV_DIR/servers.log" 2>&1 &
 echo $! > "$ENV_DIR/servers.pid"
 

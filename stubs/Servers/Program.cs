@@ -3,12 +3,13 @@
 //   POST v1/activations, the licence activation, always refuses;
 // - the host program's WebApp: GET api.json/Common/GetGlobalWebSettings.
 // Arguments: --cloud-port, --cloud-cert and --cloud-key (a PEM certificate for cloud-api.example),
-// --webapp-port.
+// --webapp-port, --webapp-path (the path the WebApp lives under, e.g. /easyjob; default none).
 using System.Security.Cryptography.X509Certificates;
 
 var settings = new ConfigurationBuilder().AddCommandLine(args).Build();
 var cloudPort = int.Parse(settings["cloud-port"] ?? "443");
 var webAppPort = int.Parse(settings["webapp-port"] ?? "5081");
+var webAppPath = settings["webapp-path"] ?? "";
 
 var builder = WebApplication.CreateSlimBuilder();
 builder.WebHost.ConfigureKestrel(kestrel =>
@@ -28,7 +29,7 @@ var cloud = app.MapGroup("/v1").AddEndpointFilter(async (context, next) =>
 cloud.MapGet("/Test", () => Results.Ok());
 cloud.MapPost("/activations", () => Results.Problem("This installation can't be activated here.", statusCode: StatusCodes.Status403Forbidden));
 
-app.MapGet("/api.json/Common/GetGlobalWebSettings", (HttpContext context) =>
+app.MapGet(webAppPath + "/api.json/Common/GetGlobalWebSettings", (HttpContext context) =>
     context.Connection.LocalPort == webAppPort
         ? Results.Json(new { Culture = "de-DE", TimeZone = TimeZoneInfo.Local.Id })
         : Results.NotFound());

@@ -2,7 +2,9 @@
  * Stand-in for Windows' kernel32.dll: the functions that PrilaTo.SelvaVel.Razor's LongPathHelper
  * imports, mapped to POSIX. Paths arrive as UTF-16 "\\?\" long paths with backslashes: the prefix
  * is stripped and backslashes become slashes. Errors set errno to the Win32 code the callers read
- * (2 not found, 5 access denied, 183 already exists).
+ * (2 not found, 5 access denied, 183 already exists). A symbolic link is listed as Windows lists a
+ * link or junction: its own entry, marked as a reparse point (0x400), and RemoveDirectoryW on a
+ * link to a folder removes the link.
  */
 #include <dirent.h>
 #include <errno.h>
@@ -126,7 +128,9 @@ int DeleteFileW(const wchar16 *path)
 int RemoveDirectoryW(const wchar16 *path)
 {
     char p[4096];
+    struct stat st;
     to_posix(path, p, sizeof p);
+    if (lstat(p, &st) == 0 && S_ISLNK(st.st_mode)) return unlink(p) == 0 ? 1 : fail();
     return rmdir(p) == 0 ? 1 : fail();
 }
 
@@ -153,6 +157,7 @@ static int next_entry(find_handle *h, find_data *data)
         data->size_high = (uint32_t)((uint64_t)st.st_size >> 32);
         data->size_low = (uint32_t)st.st_size;
     }
+    if (lstat(full, &st) == 0 && S_ISLNK(st.st_mode)) data->attributes |= 0x400u;
     to_utf16(entry->d_name, data->name, MAX_NAME);
     return 1;
 }

@@ -132,8 +132,9 @@ namespace PrilaTo.SelvaVel.Razor.Helpers
                     throw new Win32Exception(Marshal.GetLastWin32Error(), "Failed to read file.");
 
                 // Decodes only the bytes actually read, in case the file shrank after its size was
-                // taken.
-                return Encoding.UTF8.GetString(buffer, 0, (int)bytesRead);
+                // taken; a UTF-8 byte order mark is skipped, as a normal text read does.
+                var bom = buffer.AsSpan(0, (int)bytesRead).StartsWith(Encoding.UTF8.Preamble) ? Encoding.UTF8.Preamble.Length : 0;
+                return Encoding.UTF8.GetString(buffer, bom, (int)bytesRead - bom);
             }
             finally
             {
@@ -403,7 +404,14 @@ namespace PrilaTo.SelvaVel.Razor.Helpers
 
                     var fullPath = CombineLongPaths(path, name);
 
-                    if ((findData._dwFileAttributes & FileAttributes.Directory) != 0)
+                    if ((findData._dwFileAttributes & (FileAttributes.Directory | FileAttributes.ReparsePoint)) == (FileAttributes.Directory | FileAttributes.ReparsePoint))
+                    {
+                        // A junction or symbolic link to a folder: only the link goes, never what it
+                        // points to.
+                        if (!RemoveDirectoryW(fullPath))
+                            throw new Win32Exception(Marshal.GetLastWin32Error(), $"Failed to remove link '{fullPath}'.");
+                    }
+                    else if ((findData._dwFileAttributes & FileAttributes.Directory) != 0)
                     {
                         // Subfolders are emptied and removed depth-first before their parent's own
                         // removal below.

@@ -16,12 +16,11 @@ public class SelvaVelRouteView : RouteView
     protected override void Render(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
     {
         var routeData = RouteData;
+        var anonymous = routeData.PageType.GetCustomAttribute<Anonymous>() != null;
 
         try
         {
-            routeData.PageType.GetCustomAttribute<Anonymous>();
-
-            if (IsFirstRender(routeData))
+            if (!anonymous && IsFirstRender(routeData))
             {
                 NavigationService.NavigateTo("/");
             }
@@ -29,7 +28,7 @@ public class SelvaVelRouteView : RouteView
         finally
         {
             // A page that sends the user back to "/" is not rendered on the way.
-            if (!IsFirstRender(routeData))
+            if (anonymous || !IsFirstRender(routeData))
                 base.Render(builder);
         }
     }

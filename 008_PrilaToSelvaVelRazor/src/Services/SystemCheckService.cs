@@ -76,7 +76,7 @@ public class SystemCheckService
             }
 
             var easyjobVersion = _setupConfigService.EasyjobVersion;
-            if (easyjobVersion is null || easyjobVersion[0] != '6')
+            if (string.IsNullOrEmpty(easyjobVersion) || easyjobVersion[0] != '6')
             {
                 _easyjobState = TestState.Error;
                 _systemTestState = TestState.Error;

@@ -79,7 +79,9 @@ public class WebAppService
 
         try
         {
-            var endpoint = new Uri(_webAppUri, "api.json/Common/GetGlobalWebSettings");
+            // The address is taken as a folder, so a sub-path without a trailing slash keeps its last
+            // segment.
+            var endpoint = new Uri(new Uri(_webAppUri.AbsoluteUri.TrimEnd('/') + "/"), "api.json/Common/GetGlobalWebSettings");
             var response = await _httpClient.GetAsync(endpoint);
             response.EnsureSuccessStatusCode();
             return true;

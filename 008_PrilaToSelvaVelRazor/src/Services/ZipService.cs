@@ -12,6 +12,7 @@ public class ZipService
         {
             var normalizedEntryName = entry.FullName.Replace('/', Path.DirectorySeparatorChar);
             var destinationPath = Path.Combine(extractPath, normalizedEntryName);
+            EnsureInsideExtractPath(extractPath, destinationPath);
 
             if (IsDirectory(entry.FullName))
             {
@@ -34,6 +35,7 @@ public class ZipService
         {
             var normalizedEntryName = entry.FullName.Replace('/', Path.DirectorySeparatorChar);
             var destinationPath = Path.Combine(extractPath, normalizedEntryName);
+            EnsureInsideExtractPath(extractPath, destinationPath);
 
             if (IsDirectory(entry.FullName)) // Handle directories
             {
@@ -47,6 +49,16 @@ public class ZipService
         }
 
         return extractedFiles; // Return the list of extracted files
+    }
+
+    // An entry whose name leads out of the extraction folder is refused, as ZipFile.ExtractToDirectory does.
+    private void EnsureInsideExtractPath(string extractPath, string destinationPath)
+    {
+        var relativePath = Path.GetRelativePath(extractPath, destinationPath);
+        if (relativePath == ".." || relativePath.StartsWith(".." + Path.DirectorySeparatorChar) || Path.IsPathRooted(relativePath))
+        {
+            throw new IOException($"Extracting '{destinationPath}' would leave the folder '{extractPath}'.");
+        }
     }
 
     private bool IsDirectory(string entryName)

@@ -6,7 +6,7 @@ namespace PrilaTo.SelvaVel.Razor.Systemcheck;
 /// <summary>
 /// Timeline for SystemCheck.
 /// </summary>
-public class SystemCheckTimeline : ComponentBase
+public class SystemCheckTimeline : ComponentBase, IDisposable
 {
     /// <summary>
     /// Gets or sets the systemcheck service.
@@ -124,13 +124,16 @@ public class SystemCheckTimeline : ComponentBase
 
     /// <summary>
     /// Subscribes once when the component starts, so every change raised by the service makes this
-    /// timeline re-render.
+    /// timeline re-render; Dispose unsubscribes.
     /// </summary>
     protected override void OnInitialized()
     {
-        // The handler stays subscribed for as long as the service holds it, and this class never
-        // removes it.
         SystemCheckService.SystemCheckChanged += SystemCheckChanged;
+    }
+
+    public void Dispose()
+    {
+        SystemCheckService.SystemCheckChanged -= SystemCheckChanged;
     }
 
     /// <summary>

@@ -118,16 +118,16 @@ public sealed class HostEnvironment : IDisposable
         SetProperty("ActivateInfo", Convert.ToBase64String(Convert.FromHexString(Crypto.Encrypt(xml).Replace("-", ""))));
     }
 
-    /// <summary>Starts the host program's WebApp on 127.0.0.1 and returns its address.</summary>
-    public async Task<string> StartWebAppAsync()
+    /// <summary>Starts the host program's WebApp on 127.0.0.1, under a path if given, and returns its address.</summary>
+    public async Task<string> StartWebAppAsync(string path = "")
     {
         var builder = WebApplication.CreateSlimBuilder();
         builder.WebHost.UseUrls("http://127.0.0.1:0");
         builder.Logging.ClearProviders();
         _webApp = builder.Build();
-        _webApp.MapGet("/api.json/Common/GetGlobalWebSettings", () => Results.Ok());
+        _webApp.MapGet(path + "/api.json/Common/GetGlobalWebSettings", () => Results.Ok());
         await _webApp.StartAsync();
-        return _webApp.Urls.First() + "/";
+        return _webApp.Urls.First() + path + "/";
     }
 
     /// <summary>008's services as MauiProgram registers them; the cloud is answered by the handler.</summary>

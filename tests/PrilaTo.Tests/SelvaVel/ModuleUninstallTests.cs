@@ -24,6 +24,9 @@ public class ModuleUninstallTests
         Assert.True(await ctx.Services.GetRequiredService<InstallService>().InstallModuleVersion(lager, lager.ModuleVersions[0]));
         var folder = Path.Combine(environment.ShareFolder, "PrilaTo", lager.Namespace);
         Assert.True(File.Exists(Path.Combine(folder, "bin", lager.Namespace + ".txt")));
+        var linked = Directory.CreateDirectory(Path.Combine(environment.Root, "linked"));
+        File.WriteAllText(Path.Combine(linked.FullName, "keep.txt"), "keep");
+        Directory.CreateSymbolicLink(Path.Combine(folder, "bin", "linked"), linked.FullName);
         ctx.Render<MudPopoverProvider>();
         IRenderedComponent<IComponent> dialogs = ctx.Render<MudDialogProvider>();
         IRenderedComponent<IComponent> apps = ctx.Render<AppsPage>();
@@ -34,6 +37,7 @@ public class ModuleUninstallTests
 
         apps.WaitForAssertion(() => Assert.Equal("Aktivieren", CloudModuleTests.Rows(apps)[lager.Namespace]));
         Assert.False(Directory.Exists(folder));
+        Assert.True(File.Exists(Path.Combine(linked.FullName, "keep.txt")));
         Assert.Empty(Directory.GetFiles(environment.Root, "*.manifest", SearchOption.AllDirectories));
         Assert.Equal("1", ctx.Services.GetRequiredService<PropertiesService>().GetProperties("PrilaTo.SelvaVel.ApiNeedsRestart")?.Value);
         var listed = await ctx.Services.GetRequiredService<CloudModuleService>().RefreshModulesAsync();

@@ -2,12 +2,17 @@ using System.Net;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.AspNetCore.Components.Rendering;
 using PrilaTo.Core.Razor.Extensions;
+using PrilaTo.SelvaVel.Razor.Attributes;
 using PrilaTo.SelvaVel.Razor.Layouts;
+using PrilaTo.SelvaVel.Razor.Pages.Dashboard;
 using PrilaTo.SelvaVel.Razor.Pages.Diagnose;
 using PrilaTo.SelvaVel.Razor.Pages.Shop;
 using PrilaTo.SelvaVel.Razor.Pages.Support;
+using PrilaTo.SelvaVel.Razor.RouteViews;
 using PrilaTo.SelvaVel.Razor.Services;
+using PrilaTo.SelvaVel.Razor.Systemcheck;
 using PrilaTo.Shared.MinesServerCloud.Dtos;
 using PrilaTo.Tests.Helpers;
 
@@ -63,5 +68,38 @@ public class NavigationTests
 
         layout.WaitForAssertion(() => Assert.Equal(["/dashboard", "/apps", "/customizings"], Enabled()));
         Assert.Equal(4, layout.FindAll(".mud-nav-link").Count(a => a.TextContent.Contains("Coming soon ...")));
+    }
+
+    [Anonymous]
+    private class OpenPage : ComponentBase
+    {
+        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, "Offene Seite");
+    }
+
+    [Fact]
+    public async Task A_page_marked_anonymous_shows_to_a_user_who_is_not_logged_in()
+    {
+        using var environment = new HostEnvironment();
+        await using var ctx = Context(environment);
+
+        var view = ctx.Render<SelvaVelRouteView>(p => p.Add(x => x.RouteData, new RouteData(typeof(OpenPage), new Dictionary<string, object?>())));
+
+        Assert.Contains("Offene Seite", view.Markup);
+    }
+
+    [Fact]
+    public async Task Pages_that_were_left_are_no_longer_called_by_the_services()
+    {
+        using var environment = new HostEnvironment();
+        await using var ctx = Context(environment);
+        await HostEnvironment.CheckAsync(ctx.Services);
+        ctx.Render<Dashboard>();
+        ctx.Render<SystemCheckTimeline>();
+
+        await ctx.DisposeComponentsAsync();
+
+        object? Handlers<T>(string name) => typeof(T).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(ctx.Services.GetRequiredService<T>());
+        Assert.Null(Handlers<CloudCustomerService>(nameof(CloudCustomerService.OnCloudCustomerChanged)));
+        Assert.Null(Handlers<SystemCheckService>(nameof(SystemCheckService.SystemCheckChanged)));
     }
 }

@@ -33,7 +33,8 @@ public class SystemCheckServiceTests
     public async Task On_good_input_each_step_passes_in_order()
     {
         using var environment = new HostEnvironment();
-        environment.SetProperty("WebApp.Url", await environment.StartWebAppAsync());
+        // A WebApp under a path, given without a trailing slash.
+        environment.SetProperty("WebApp.Url", (await environment.StartWebAppAsync("/easyjob")).TrimEnd('/'));
 
         var (check, order) = await CheckAsync(environment);
 

@@ -8,7 +8,7 @@ namespace PrilaTo.SelvaVel.Razor.Pages.Dashboard;
 /// Reached at /dashboard; shows a greeting and the cloud and rental-software panels.
 /// </summary>
 [Route("/dashboard")]
-public class Dashboard : ComponentBase
+public class Dashboard : ComponentBase, IDisposable
 {
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
@@ -109,9 +109,14 @@ public class Dashboard : ComponentBase
     /// </summary>
     protected override void OnInitialized()
     {
-        // The handler is an anonymous lambda that is never removed and the page does not implement
-        // IDisposable, so the service keeps a reference to each page instance it was subscribed
-        // from.
-        CloudCustomerService.OnCloudCustomerChanged += (s, args) => StateHasChanged();
+        // Removed again in Dispose, so the service keeps no page that was left.
+        CloudCustomerService.OnCloudCustomerChanged += OnCloudCustomerChanged;
+    }
+
+    private void OnCloudCustomerChanged(object? s, EventArgs args) => StateHasChanged();
+
+    public void Dispose()
+    {
+        CloudCustomerService.OnCloudCustomerChanged -= OnCloudCustomerChanged;
     }
 }

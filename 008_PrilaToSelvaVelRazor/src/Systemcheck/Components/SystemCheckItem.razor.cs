@@ -113,7 +113,7 @@ public class SystemCheckItem : ComponentBase
 
         if (TestState == TestState.Warning)
         {
-            return "material-symbols-outlined/timer";
+            return "material-symbols-outlined/warning";
         }
 
         if (TestState == TestState.Error)

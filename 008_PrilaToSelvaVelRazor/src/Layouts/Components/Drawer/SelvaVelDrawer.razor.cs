@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace PrilaTo.SelvaVel.Razor.Layouts.Components.Drawer
 {
-    public class SelvaVelDrawer : ComponentBase
+    public class SelvaVelDrawer : ComponentBase, IDisposable
     {
         [Inject]
         private CloudCustomerService CloudCustomerService { get; set; }
@@ -30,9 +30,13 @@ namespace PrilaTo.SelvaVel.Razor.Layouts.Components.Drawer
         }
         protected override void OnInitialized()
         {
-            // The handler is attached here and is never detached in this class, so the service
-            // keeps a reference to this component.
+            // Detached again in Dispose.
             CloudCustomerService.OnCloudCustomerChanged += OnCloudCustomerChanged;
+        }
+
+        public void Dispose()
+        {
+            CloudCustomerService.OnCloudCustomerChanged -= OnCloudCustomerChanged;
         }
         /// <summary>
         /// async void is the only shape this event handler can take; InvokeAsync moves the

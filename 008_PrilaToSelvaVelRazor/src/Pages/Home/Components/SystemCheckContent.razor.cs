@@ -15,7 +15,7 @@ namespace PrilaTo.SelvaVel.Razor.Pages.Home.Components;
 /// network share, web API). It requires a cascading WizardStep, because the check-changed handler
 /// writes to it without a null check.
 /// </summary>
-public class SystemCheckContent : ComponentBase
+public class SystemCheckContent : ComponentBase, IDisposable
 {
     private const string SkeletonHeight = "20px";
 
@@ -69,12 +69,20 @@ public class SystemCheckContent : ComponentBase
         // The lambda mirrors the overall result onto the parent wizard step and re-renders. The
         // event may fire for checks that were not started here, such as the re-check button. With
         // no cascading WizardStep, this throws a NullReferenceException at the first change.
-        SystemCheckService.SystemCheckChanged += (s, args) =>
-        {
-            ParentWizardStep!.TestState = SystemCheckService.SystemTestState;
+        // Dispose removes it again.
+        SystemCheckService.SystemCheckChanged += OnSystemCheckChanged;
+    }
 
-            StateHasChanged();
-        };
+    private void OnSystemCheckChanged(object? s, EventArgs args)
+    {
+        ParentWizardStep!.TestState = SystemCheckService.SystemTestState;
+
+        StateHasChanged();
+    }
+
+    public void Dispose()
+    {
+        SystemCheckService.SystemCheckChanged -= OnSystemCheckChanged;
     }
 
     /// <summary>
