@@ -9,7 +9,7 @@ namespace PrilaTo.Core.Razor.Animations;
 /// Renders a lord-icon element and drives it through JavaScript interop functions keyed by the
 /// element reference.
 /// </summary>
-public class AnimatedIcon : ComponentBase
+public class AnimatedIcon : ComponentBase, IDisposable
 {
     [Inject] IJSRuntime? JsRuntime { get; set; }
     private ElementReference _icon;
@@ -63,8 +63,14 @@ public class AnimatedIcon : ComponentBase
 
     protected override void OnInitialized()
     {
-        // Created before first render so the JavaScript side can call back into this instance.
+        // Created before first render so the JavaScript side can call back into this instance;
+        // released in Dispose.
         _instance = DotNetObjectReference.Create(this);
+    }
+
+    public void Dispose()
+    {
+        _instance?.Dispose();
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)

@@ -8,7 +8,7 @@ namespace PrilaTo.Core.Razor.Animations;
 /// plays before the callback fires.
 /// </summary>
 [SuppressMessage("ReSharper", "ConditionIsAlwaysTrueOrFalse")]
-public class FinishSequence : ComponentBase
+public class FinishSequence : ComponentBase, IDisposable
     {
         private AnimatedIcon? _icon;
         [Parameter] public string? Source { get; set; }
@@ -37,6 +37,9 @@ public class FinishSequence : ComponentBase
         /// </summary>
         private bool _waitingForBaseAnimationComplete = false;
         private bool _waitingForFinishedComplete = false;
+
+        // Set by Finish: a parent that passes its loop delay again starts no new loop.
+        private bool _finishing = false;
     
 
         // Properties which hold the new settings for the icon, after the finish animation/call completes
@@ -51,7 +54,7 @@ public class FinishSequence : ComponentBase
         protected override async Task OnParametersSetAsync()
         {
             // if loop delay is set, need a timer  
-            if (LoopDelay > 0)
+            if (LoopDelay > 0 && !_finishing)
             {
                 _timer?.Dispose();
                 // Replaces any earlier timer so parameter changes never leave two timers replaying
@@ -101,6 +104,7 @@ public class FinishSequence : ComponentBase
             Action finishAction)
         {
             // Stop the loop delay to ensure no further animations occur on this icon
+            _finishing = true;
             LoopDelay = 0;
             _timer?.Dispose();
         
@@ -170,5 +174,10 @@ public class FinishSequence : ComponentBase
             _finishAction = null;
 
             await OnFinished.InvokeAsync();
+        }
+
+        public void Dispose()
+        {
+            _timer?.Dispose();
         }
     }

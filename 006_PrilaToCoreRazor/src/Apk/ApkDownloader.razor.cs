@@ -29,7 +29,7 @@ namespace PrilaTo.Core.Razor.Apk
 
         bool _manualMode;
 
-        protected override async void OnInitialized()
+        protected override async Task OnInitializedAsync()
         {
             _scanIcon = new AnimatedIconConfig
             {
@@ -41,38 +41,46 @@ namespace PrilaTo.Core.Razor.Apk
                 Size = "222px",
                 Stroke = StrokeThickness.Light
             };
-            var info = await ApiService.GetAsync<WebApiInformation>("api.ms/core/webservice", false);
+            // A failed request or an address the host makes unusable is shown, like missing data.
+            try
+            {
+                var info = await ApiService.GetAsync<WebApiInformation>("api.ms/core/webservice", false);
 
-            if (info == null)
+                if (info == null)
+                {
+                    MsSnackbarService.AddError("Fehler beim Abrufen der Webservice-Informationen.");
+                    return;
+                }
+                // A port of 0 counts as missing data. Both early returns leave _barcode null, so the
+                // QR code stays empty and OpenBrowser does nothing.
+                if (info.Host == null || info.Port == 0)
+                {
+                    MsSnackbarService.AddError("Fehler beim Abrufen der Webservice-Informationen.");
+                    return;
+                }
+
+                _webApiInformation = info;
+
+                var schema = info.UseSSL ? "https" : "http";
+                var host = info.Host ?? "localhost";
+                var baseUri = new Uri($"{schema}://{host}:{info.Port}/");
+
+                var url = new Uri(baseUri, $"{Folder.Trim().ToLower()}/{Filename.Trim().ToLower()}");
+                _apk = url.ToString();
+
+                // A query-only relative reference keeps the APK path and replaces only the query. The
+                // query carries host, port and SSL flag so the installed app can configure itself from
+                // the same code. The timestamp makes the link differ on every page load.
+                var uri = new Uri(url, $"?host={host}&port={_webApiInformation.Port}&usessl={_webApiInformation.UseSSL}&timestamp={System.Diagnostics.Stopwatch.GetTimestamp()}");
+                _barcode = uri.ToString();
+
+                // The data arrives after an await, so the view must be told to re-render.
+                StateHasChanged();
+            }
+            catch (Exception)
             {
                 MsSnackbarService.AddError("Fehler beim Abrufen der Webservice-Informationen.");
-                return;
             }
-            // A port of 0 counts as missing data. Both early returns leave _barcode null, so the
-            // QR code stays empty and OpenBrowser does nothing.
-            if (info.Host == null || info.Port == 0)
-            {
-                MsSnackbarService.AddError("Fehler beim Abrufen der Webservice-Informationen.");
-                return;
-            }
-
-            _webApiInformation = info;
-
-            var schema = info.UseSSL ? "https" : "http";
-            var host = info.Host ?? "localhost";
-            var baseUri = new Uri($"{schema}://{host}:{info.Port}/");
-
-            var url = new Uri(baseUri, $"{Folder.Trim().ToLower()}/{Filename.Trim().ToLower()}");
-            _apk = url.ToString();
-
-            // A query-only relative reference keeps the APK path and replaces only the query. The
-            // query carries host, port and SSL flag so the installed app can configure itself from
-            // the same code. The timestamp makes the link differ on every page load.
-            var uri = new Uri(url, $"?host={host}&port={_webApiInformation.Port}&usessl={_webApiInformation.UseSSL}&timestamp={System.Diagnostics.Stopwatch.GetTimestamp()}");
-            _barcode = uri.ToString();
-
-            // The data arrives after an await, so the view must be told to re-render.
-            StateHasChanged();
         }
 
         private async void OpenBrowser()

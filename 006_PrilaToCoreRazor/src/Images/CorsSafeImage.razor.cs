@@ -22,11 +22,14 @@ namespace PrilaTo.Core.Razor.Images
 
         protected override async Task OnParametersSetAsync()
         {
+            // Counts the parameter sets, so an earlier download that ends last is dropped.
+            var load = ++_loads;
+
             // 1) Wenn gar keine URL kommt, sofort Placeholder anzeigen
             if (string.IsNullOrWhiteSpace(Url))
             {
                 // Only null or 0 counts as no shortcut here; a negative IdShortcut falls through
-                // to loading.
+                // to step 4, which shows the placeholder.
                 if (IdShortcut == null || IdShortcut == 0)
                 {
                     _src = Placeholder;
@@ -46,11 +49,8 @@ namespace PrilaTo.Core.Razor.Images
             // 4) Falls immer noch nichts da ist → Placeholder
             if (string.IsNullOrWhiteSpace(_url))
             {
-                if (IdShortcut == null || IdShortcut == 0)
-                {
-                    _src = Placeholder;
-                    return;
-                }
+                _src = Placeholder;
+                return;
             }
 
             // 5) JETZT ERST laden
@@ -63,11 +63,11 @@ namespace PrilaTo.Core.Razor.Images
                 // Returns once headers arrive; the body is read only after the status check.
                 using var resp = await Http.GetAsync(_url, HttpCompletionOption.ResponseHeadersRead);
 
-                // On failure _src keeps its earlier value; while it is empty the markup shows
+                // On failure an earlier image is cleared; while _src is empty the markup shows
                 // Placeholder.
                 if (!resp.IsSuccessStatusCode)
                 {
-                    // <-- KEIN Placeholder, einfach nix setzen
+                    if (load == _loads) _src = string.Empty;
                     return;
                 }
 
@@ -78,11 +78,12 @@ namespace PrilaTo.Core.Razor.Images
                 var b64 = Convert.ToBase64String(bytes);
                 // The embedded data URI lets the browser draw the image without requesting the
                 // address itself.
-                _src = $"data:{media};base64,{b64}";
+                if (load == _loads) _src = $"data:{media};base64,{b64}";
             }
             catch
             {
-                // auch hier: KEIN Placeholder, einfach weiter zum finally
+                // auch hier: das frühere Bild geht, einfach weiter zum finally
+                if (load == _loads) _src = string.Empty;
                 return;
             }
             finally
@@ -131,6 +132,7 @@ namespace PrilaTo.Core.Razor.Images
         [Parameter] public bool Lightbox { get; set; } = true;
         private string _src = "";
         private string _url = String.Empty;
+        private int _loads;
         private static readonly Dictionary<string, string> Cache = new();
 
         /// <summary>

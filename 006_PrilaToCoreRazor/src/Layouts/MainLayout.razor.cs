@@ -183,7 +183,7 @@ namespace PrilaTo.Core.Razor.Layouts
     /// Layout with a top bar and a persistent drawer clipped below it. Both are filled by pages
     /// through section content keyed by the static objects below.
     /// </summary>
-    public class TopAppBarWithClippedDrawerLayout: LayoutComponentBase
+    public class TopAppBarWithClippedDrawerLayout: LayoutComponentBase, IDisposable
     {
         /// <summary>
         /// These objects are section identities compared by reference. Pages must pass these exact
@@ -202,13 +202,19 @@ namespace PrilaTo.Core.Razor.Layouts
         private ApplicationService ApplicationService { get; set; } = null!;
 
         /// <summary>
-        /// Handlers are added here and never removed in the shown code. Each layout instance
-        /// therefore stays registered with DrawerService.
+        /// Handlers are added here and removed in Dispose, so a layout that was left is no longer
+        /// registered with DrawerService.
         /// </summary>
         protected override void OnInitialized()
         {
             DrawerService.OnDrawerOpened += OnDrawerOpened;
             DrawerService.OnDrawerClosed += OnDrawerClosed;
+        }
+
+        public void Dispose()
+        {
+            DrawerService.OnDrawerOpened -= OnDrawerOpened;
+            DrawerService.OnDrawerClosed -= OnDrawerClosed;
         }
 
         private void OnDrawerOpened()

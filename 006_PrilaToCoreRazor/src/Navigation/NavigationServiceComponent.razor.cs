@@ -6,7 +6,7 @@ namespace PrilaTo.Core.Razor.Navigation;
 /// <summary>
 /// Passes URLs raised by NavigationService's event on to NavigationManager.
 /// </summary>
-public class NavigationServiceComponent : ComponentBase
+public class NavigationServiceComponent : ComponentBase, IDisposable
 {
     [Inject] private ApplicationService ApplicationService { get; set; } = null!;
     [Inject] private Services.NavigationService NavigationService { get; set; } = null!;
@@ -15,6 +15,11 @@ public class NavigationServiceComponent : ComponentBase
     protected override void OnInitialized()
     {
         NavigationService.OnNavigationChanged += OnNavigationChanged;
+    }
+
+    public void Dispose()
+    {
+        NavigationService.OnNavigationChanged -= OnNavigationChanged;
     }
 
     private void OnNavigationChanged(string url)

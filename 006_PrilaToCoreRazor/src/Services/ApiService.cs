@@ -288,9 +288,9 @@ public class ApiService
             {
                 await TryRefreshTokenAsync();
 
-                // IsLoggedIn repeats the expiry check and may try a second refresh if the first
+                // IsLoggedInAsync repeats the expiry check and may try a second refresh if the first
                 // left the token expired.
-                if (!IsLoggedIn)
+                if (!await IsLoggedInAsync())
                 {
                     throw new Exception("Refresh token failed");
                 }
@@ -439,7 +439,7 @@ public class ApiService
             {
                 await TryRefreshTokenAsync();
 
-                if (!IsLoggedIn)
+                if (!await IsLoggedInAsync())
                 {
                     throw new Exception("Refresh token failed");
                 }

@@ -114,12 +114,12 @@ public class MsLoggingService<T> where T : class
             queryParams.Add($"{nameof(logFilter.LogLevel)}={logFilter.LogLevel}");
 
         // The round-trip format keeps full precision and the offset, for example
-        // 2000-01-02T03:04:05.0000000Z for a UTC value.
+        // 2000-01-02T03:04:05.0000000Z for a UTC value; escaped, so an offset's '+' stays a plus.
         if (logFilter.StartDate.HasValue)
-            queryParams.Add($"{nameof(logFilter.StartDate)}={logFilter.StartDate.Value:o}"); // ISO 8601 format
+            queryParams.Add($"{nameof(logFilter.StartDate)}={Uri.EscapeDataString(logFilter.StartDate.Value.ToString("o"))}"); // ISO 8601 format
 
         if (logFilter.EndDate.HasValue)
-            queryParams.Add($"{nameof(logFilter.EndDate)}={logFilter.EndDate.Value:o}");
+            queryParams.Add($"{nameof(logFilter.EndDate)}={Uri.EscapeDataString(logFilter.EndDate.Value.ToString("o"))}");
 
         if (logFilter.IdClient > 0)
             queryParams.Add($"{nameof(logFilter.IdClient)}={logFilter.IdClient}");

@@ -354,14 +354,20 @@ public partial class MsPropertyService
     {
         try
         {
-            // IdUser comes from the current claims. If there is no user it stays null, and the
-            // request is then identical to a global write.
+            // IdUser comes from the current claims. Without a user nothing is written, as the read
+            // path refuses too; else the request would be a global write.
+            var idUser = _apiService.GetIdUserFromClaims();
+            if (!idUser.HasValue)
+            {
+                return false;
+            }
+
             var stringValue = ConvertToString(value);
             var msPropertyDto = new MsPropertyDto
             {
                 Name = name,
                 Value = stringValue,
-                IdUser = _apiService.GetIdUserFromClaims(),
+                IdUser = idUser,
                 Type = type
             };
             return await SetMsPropertyAsync(msPropertyDto, overwrite);

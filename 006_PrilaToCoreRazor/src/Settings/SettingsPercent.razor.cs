@@ -74,8 +74,9 @@ public partial class SettingsPercent
 
     private async Task NumberChanged(decimal newDisplayValue)
     {
-        // Sets Value before saving, so a failed save leaves the local value changed while the
-        // parent is not told.
+        // Sets Value before saving; a failed save puts the earlier value back, as the parent and
+        // the store still hold it.
+        var previousValue = this.Value;
         this.DisplayValue = newDisplayValue;
 
         try
@@ -92,6 +93,7 @@ public partial class SettingsPercent
 
                 if(!allOk)
                 {
+                    this.Value = previousValue;
                     return;
                 }
             }

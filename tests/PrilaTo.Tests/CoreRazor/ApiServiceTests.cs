@@ -14,7 +14,7 @@ public class ApiServiceTests
     private readonly HashSet<string> _spent = new();
 
     /// <summary>Spends each refresh token once, as the API does, and answers a spent one with 401.</summary>
-    private TestHandler Api(DateTimeOffset firstExpiry) => new(async request =>
+    private TestHandler Api(DateTimeOffset firstExpiry, TimeSpan? refreshedLifetime = null) => new(async request =>
     {
         var path = request.RequestUri!.AbsolutePath.ToLowerInvariant();
         if (path == "/api.ms/auth/authenticate")
@@ -31,7 +31,7 @@ public class ApiServiceTests
             lock (_spent)
             {
                 if (!_spent.Add(token)) return TestHandler.Status(HttpStatusCode.Unauthorized);
-                return TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(DateTimeOffset.UtcNow.AddHours(1)), RefreshToken = "r" + (_spent.Count + 1) });
+                return TestHandler.Json(new AuthenticateResponse { AccessToken = TestHandler.Token(DateTimeOffset.UtcNow.Add(refreshedLifetime ?? TimeSpan.FromHours(1))), RefreshToken = "r" + (_spent.Count + 1) });
             }
         }
         if (path == "/api.ms/core/users/7")
@@ -92,5 +92,19 @@ public class ApiServiceTests
 
         Assert.Equal([true, true], checks);
         Assert.False(loggedOut);
+    }
+
+    [Fact]
+    public async Task A_login_on_the_renderer_does_not_block_on_a_refresh_that_leaves_the_token_expired()
+    {
+        // The API's clock is behind: the tokens it issues are expired here already.
+        using var provider = CoreServices.Build(Api(DateTimeOffset.UtcNow.AddMinutes(-5), TimeSpan.FromMinutes(-5)));
+        var api = provider.GetRequiredService<ApiService>();
+        var renderer = Microsoft.AspNetCore.Components.Dispatcher.CreateDefault();
+
+        var login = await Task.Run(() => renderer.InvokeAsync(() => api.Login(7, "secret", "Tests"))).WaitAsync(TimeSpan.FromSeconds(10));
+
+        Assert.NotNull(login);
+        Assert.Equal("Anna", api.GetUserDisplayNameFromClaims());
     }
 }

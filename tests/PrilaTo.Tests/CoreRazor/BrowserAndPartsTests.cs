@@ -7,7 +7,12 @@ using MudBlazor;
 using MudBlazor.Services;
 using PinguApps.Blazor.QRCode;
 using PrilaTo.Core.Dto.Responses;
+using Microsoft.AspNetCore.Components;
+using PrilaTo.Core.Razor.Animations;
 using PrilaTo.Core.Razor.Apk;
+using PrilaTo.Core.Razor.Buttons.FatFingerAnimatedIconButton;
+using PrilaTo.Core.Razor.Extensions;
+using PrilaTo.Core.Razor.Layouts;
 using PrilaTo.Core.Razor.Services;
 using PrilaTo.Core.Razor.Wizard;
 using PrilaTo.Core.Razor.Wizard.Components;
@@ -20,10 +25,11 @@ namespace PrilaTo.Tests.CoreRazor;
 public class BrowserAndPartsTests
 {
     [Fact]
-    public async Task The_download_QR_code_carries_the_web_service_address()
+    public async Task The_download_QR_code_carries_the_web_service_address_and_a_failed_request_is_shown()
     {
+        var serviceStatus = HttpStatusCode.OK;
         var handler = new TestHandler(request => CoreServices.SignIn(request) ?? (request.RequestUri!.AbsolutePath == "/api.ms/core/webservice"
-            ? TestHandler.Json(new WebApiInformation { Host = "lager.local", Port = 5180, UseSSL = true })
+            ? TestHandler.Json(new WebApiInformation { Host = "lager.local", Port = 5180, UseSSL = true }, serviceStatus)
             : TestHandler.Status(HttpStatusCode.NotFound)));
         await using var ctx = new BunitContext();
         var provider = await CoreServices.SignedInAsync(handler, services => services.AddSingleton<IJSRuntime>(ctx.JSInterop.JSRuntime));
@@ -39,6 +45,49 @@ public class BrowserAndPartsTests
 
         downloader.WaitForAssertion(() => Assert.StartsWith("https://lager.local:5180/apps/prilato.apk?host=lager.local&port=5180&usessl=True&timestamp=",
             downloader.FindComponent<QRCode>().Instance.Data));
+
+        serviceStatus = HttpStatusCode.InternalServerError;
+        var snackbars = ctx.Render<MudSnackbarProvider>();
+        ctx.Render<ApkDownloader>(p => p.Add(x => x.Folder, "apps").Add(x => x.Filename, "prilato.apk"));
+
+        snackbars.WaitForAssertion(() => Assert.Contains("Fehler beim Abrufen der Webservice-Informationen.", snackbars.Markup));
+    }
+
+    /// <summary>A context with the library's services as AddPrilaToApplication registers them.</summary>
+    private static BunitContext LibraryContext()
+    {
+        var ctx = new BunitContext();
+        ctx.Services.AddPrilaToApplication(o => o.ApplicationName = "Tests");
+        ctx.Services.AddSingleton<IZebraService, MockZebraService>();
+        ctx.Services.AddSingleton<IVibratorService>(new ComponentJobTests.NoVibrator());
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        return ctx;
+    }
+
+    [Fact]
+    public async Task An_animated_button_shows_the_callers_colours_and_trigger()
+    {
+        await using var ctx = LibraryContext();
+
+        var button = ctx.Render<FatFingerAnimatedIconButton>(p => p.Add(x => x.Source, "scan")
+            .Add(x => x.PrimaryColor, "#112233").Add(x => x.SecondaryColor, "#445566").Add(x => x.Trigger, AnimationTrigger.LoopOnHover));
+
+        var icon = button.Find("lord-icon");
+        Assert.Equal("primary:#112233,secondary:#445566", icon.GetAttribute("colors"));
+        Assert.Equal("loop-on-hover", icon.GetAttribute("trigger"));
+    }
+
+    [Fact]
+    public async Task A_layout_that_was_left_is_no_longer_called_by_the_drawer()
+    {
+        await using var ctx = LibraryContext();
+        ctx.Render<TopAppBarWithClippedDrawerLayout>(p => p.Add(x => x.Body, (RenderFragment)(b => b.AddContent(0, "Seite"))));
+
+        await ctx.DisposeComponentsAsync();
+
+        var drawer = ctx.Services.GetRequiredService<DrawerService>();
+        foreach (var name in new[] { nameof(DrawerService.OnDrawerOpened), nameof(DrawerService.OnDrawerClosed) })
+            Assert.Null(typeof(DrawerService).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(drawer));
     }
 
     [Fact]

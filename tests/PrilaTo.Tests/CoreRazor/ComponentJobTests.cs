@@ -64,11 +64,12 @@ public class ComponentJobTests
     }
 
     [Fact]
-    public async Task A_shortcut_image_is_fetched_into_the_image_as_data()
+    public async Task A_shortcut_image_is_fetched_into_the_image_as_data_and_one_with_no_address_shows_the_placeholder()
     {
+        // Any other address answers with the page, as the web server does.
         var handler = new TestHandler(request => CoreServices.SignIn(request) ?? (request.RequestUri!.AbsolutePath == "/api.ms/core/shortcuts/images/1"
             ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new ByteArrayContent([1, 2, 3]) { Headers = { ContentType = new("image/png") } } }
-            : TestHandler.Status(HttpStatusCode.NotFound)));
+            : new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("<html></html>", System.Text.Encoding.UTF8, "text/html") }));
         var provider = await CoreServices.SignedInAsync(handler);
         await using var ctx = Context(provider, handler);
 
@@ -76,6 +77,10 @@ public class ComponentJobTests
 
         image.WaitForAssertion(() => Assert.Equal("data:image/png;base64,AQID", image.Find("img").GetAttribute("src")));
         Assert.Equal("http://api.test/api.ms/core/shortcuts/images/1", handler.Requests.Last().RequestUri!.ToString());
+
+        var none = ctx.Render<CorsSafeImage>(p => p.Add(x => x.IdShortcut, -1).Add(x => x.Placeholder, "none.png"));
+
+        none.WaitForAssertion(() => Assert.Equal("none.png", none.Find("img").GetAttribute("src")));
     }
 
     [Fact]
@@ -94,7 +99,8 @@ public class ComponentJobTests
     private static BunitContext Context(ServiceProvider provider, TestHandler handler)
     {
         var ctx = new BunitContext();
-        ctx.Services.AddSingleton(new HttpClient(handler));
+        // A page's HttpClient has the site's address as its base.
+        ctx.Services.AddSingleton(new HttpClient(handler) { BaseAddress = CoreServices.ApiUri });
         ctx.Services.AddMudServices();
         ctx.JSInterop.Mode = JSRuntimeMode.Loose;
         ctx.Services.AddSingleton(provider.GetRequiredService<MsLoggingService<UserRightDialog>>());
@@ -113,7 +119,7 @@ public class ComponentJobTests
     private static AngleSharp.Dom.IElement Row(IRenderedComponent<MudDialogProvider> dialogs, string name) =>
         dialogs.FindAll(".selection-list-item").Last(e => e.TextContent.Contains(name) && (name != "Lager" || !e.TextContent.Contains("Ben")));
 
-    private class NoVibrator : IVibratorService
+    internal class NoVibrator : IVibratorService
     {
         public int ClickDuration => 0;
         public TimeSpan ClickVibrationLength => TimeSpan.Zero;

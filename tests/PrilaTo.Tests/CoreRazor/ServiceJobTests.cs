@@ -53,7 +53,8 @@ public class ServiceJobTests
                 return TestHandler.Status(HttpStatusCode.OK);
             }
             var query = System.Web.HttpUtility.ParseQueryString(request.RequestUri!.Query);
-            return TestHandler.Json(logs.Where(l => l.LogLevel >= int.Parse(query["LogLevel"] ?? "0") && (l.Message ?? "").Contains(query["Message"] ?? "")).ToList());
+            return TestHandler.Json(logs.Where(l => l.LogLevel >= int.Parse(query["LogLevel"] ?? "0") && (l.Message ?? "").Contains(query["Message"] ?? "")
+                && (query["StartDate"] is not { } start || l.Timestamp >= DateTime.Parse(start, System.Globalization.CultureInfo.InvariantCulture))).ToList());
         });
         using var provider = await CoreServices.SignedInAsync(handler);
         var logging = provider.GetRequiredService<MsLoggingService<ServiceJobTests>>();
@@ -68,6 +69,8 @@ public class ServiceJobTests
         Assert.Contains("IdUser: 1 | Source: PrilaTo.Tests.CoreRazor.ServiceJobTests.", log.Source);
         Assert.Equal("?LogLevel=4&Message=Druck", handler.Requests.Last().RequestUri!.Query);
         Assert.Equal(3, logs.Count); // the inner exception is a log of its own
+        // A local time carries its offset, e.g. +01:00.
+        Assert.Single(await logging.GetLogsAsync(new MsLogFilterDto { LogLevel = 4, Message = "Druck", StartDate = DateTime.Now.AddHours(-1) }));
     }
 
     [Fact]

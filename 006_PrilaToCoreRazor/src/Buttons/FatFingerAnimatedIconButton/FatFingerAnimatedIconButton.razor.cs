@@ -106,8 +106,9 @@ public partial class FatFingerAnimatedIconButton
 
     protected override void OnInitialized()
     {
-        PrimaryColor = Theme.CurrentPalette.Surface.ToString();
-        SecondaryColor = Theme.CurrentPalette.Surface.ToString();
+        // The palette's surface colour stands in only for a colour the caller didn't pass.
+        PrimaryColor ??= Theme.CurrentPalette.Surface.ToString();
+        SecondaryColor ??= Theme.CurrentPalette.Surface.ToString();
     }
 
     protected override void OnParametersSet()
@@ -145,11 +146,11 @@ public partial class FatFingerAnimatedIconButton
         };
     }
 
-    private void Clicked()
+    private async Task Clicked()
     {
         // The device vibrates before the caller's handler starts.
         Vibrator.Click();
-        OnClick.InvokeAsync();
+        await OnClick.InvokeAsync();
     }
 
     #endregion Event handlers

@@ -47,10 +47,10 @@ public partial class FatFingerButton
     /// <summary>
     /// Every press vibrates and invokes OnClick, and repeat taps are not filtered.
     /// </summary>
-    private void Clicked()
+    private async Task Clicked()
     {
         Vibrator.Click();
-        OnClick.InvokeAsync();
+        await OnClick.InvokeAsync();
     }
 
 
