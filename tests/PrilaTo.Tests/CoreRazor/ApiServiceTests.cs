@@ -100,9 +100,9 @@ public class ApiServiceTests
         // The API's clock is behind: the tokens it issues are expired here already.
         using var provider = CoreServices.Build(Api(DateTimeOffset.UtcNow.AddMinutes(-5), TimeSpan.FromMinutes(-5)));
         var api = provider.GetRequiredService<ApiService>();
-        var renderer = Microsoft.AspNetCore.Components.Dispatcher.CreateDefault();
+        var dispatcher = Microsoft.AspNetCore.Components.Dispatcher.CreateDefault();
 
-        var login = await Task.Run(() => renderer.InvokeAsync(() => api.Login(7, "secret", "Tests"))).WaitAsync(TimeSpan.FromSeconds(10));
+        var login = await Task.Run(() => dispatcher.InvokeAsync(() => api.Login(7, "secret", "Tests"))).WaitAsync(TimeSpan.FromSeconds(10));
 
         Assert.NotNull(login);
         Assert.Equal("Anna", api.GetUserDisplayNameFromClaims());

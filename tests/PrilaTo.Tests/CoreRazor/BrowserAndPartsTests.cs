@@ -87,7 +87,7 @@ public class BrowserAndPartsTests
 
         var drawer = ctx.Services.GetRequiredService<DrawerService>();
         foreach (var name in new[] { nameof(DrawerService.OnDrawerOpened), nameof(DrawerService.OnDrawerClosed) })
-            Assert.Null(typeof(DrawerService).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(drawer));
+            Assert.Null(SelvaVel.NavigationTests.Handlers(drawer, name));
     }
 
     [Fact]

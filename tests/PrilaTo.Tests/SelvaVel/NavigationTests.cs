@@ -98,8 +98,11 @@ public class NavigationTests
 
         await ctx.DisposeComponentsAsync();
 
-        object? Handlers<T>(string name) => typeof(T).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(ctx.Services.GetRequiredService<T>());
-        Assert.Null(Handlers<CloudCustomerService>(nameof(CloudCustomerService.OnCloudCustomerChanged)));
-        Assert.Null(Handlers<SystemCheckService>(nameof(SystemCheckService.SystemCheckChanged)));
+        Assert.Null(Handlers(ctx.Services.GetRequiredService<CloudCustomerService>(), nameof(CloudCustomerService.OnCloudCustomerChanged)));
+        Assert.Null(Handlers(ctx.Services.GetRequiredService<SystemCheckService>(), nameof(SystemCheckService.SystemCheckChanged)));
     }
+
+    /// <summary>The handlers that a service's event holds.</summary>
+    internal static object? Handlers(object service, string name) =>
+        service.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.GetValue(service);
 }
