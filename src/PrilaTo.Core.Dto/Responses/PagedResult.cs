@@ -21,6 +21,6 @@ namespace PrilaTo.Core.Dto.Responses
         /// Take 0 the double division gives infinity or NaN, and the cast to int does not yield a
         /// usable page count.
         /// </summary>
-        public int TotalPages => (int)Math.Ceiling((double)TotalItems / (double)Take);
+        public int TotalPages => (int)Math.Ceiling((double)TotalItems / Take);
     }
 }
