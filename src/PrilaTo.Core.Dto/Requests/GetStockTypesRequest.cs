@@ -28,14 +28,14 @@ namespace PrilaTo.Core.Dto.Requests
         //
         // Ordering parameters combined with the options above
         //  OrderBy:Descending      Order By Column + Descending order [Caption DESC]
-        public string OrderBy { get; set; } = "StockTypeCategoryMainSortOrder" +
-                                              ", st.CategorySortOrder" +
-                                              ", st.Caption";
         /// <summary>
         /// OrderBy is a comma list of columns. The later columns carry an "st." prefix while the
         /// first does not, so the list is evidently spliced into a query as is; keep that form when
         /// changing it.
         /// </summary>
+        public string OrderBy { get; set; } = "StockTypeCategoryMainSortOrder" +
+                                              ", st.CategorySortOrder" +
+                                              ", st.Caption";
         public bool Descending { get; set; } = false;
 
         // Paging parameters
