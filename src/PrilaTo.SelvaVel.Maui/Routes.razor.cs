@@ -79,8 +79,8 @@ namespace PrilaTo.SelvaVel.Maui
                                 __builder6.AddAttribute(26, "ChildContent", (RenderFragment)(__builder7 =>
                                 {
                                     __builder7.OpenComponent<MudStack>(27);
-                                    __builder7.AddComponentParameter(28, "AlignItems", (AlignItems?)AlignItems.Center);
-                                    __builder7.AddComponentParameter(29, "Justify", (Justify?)Justify.Center);
+                                    __builder7.AddComponentParameter(28, "AlignItems", AlignItems.Center);
+                                    __builder7.AddComponentParameter(29, "Justify", Justify.Center);
                                     __builder7.AddAttribute(30, "ChildContent", (RenderFragment)(__builder8 =>
                                     {
                                         __builder8.OpenComponent<AnimatedIcon>(31);
