@@ -1,1 +1,0 @@
-namespace PrilaTo.SelvaVel.Razor.Enums;
