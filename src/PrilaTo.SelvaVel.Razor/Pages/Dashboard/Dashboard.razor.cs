@@ -13,21 +13,21 @@ public class Dashboard : ComponentBase, IDisposable
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudBlazor.MudContainer>(0);
-        __builder.AddComponentParameter(1, "MaxWidth", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.MaxWidth>(MudBlazor.MaxWidth.Large));
+        __builder.AddComponentParameter(1, "MaxWidth", MudBlazor.MaxWidth.Large);
         __builder.AddAttribute(2, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
             __builder2.OpenComponent<MudBlazor.MudGrid>(3);
-            __builder2.AddComponentParameter(4, "Spacing", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>((8)));
+            __builder2.AddComponentParameter(4, "Spacing", 8);
             __builder2.AddAttribute(5, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder3) => {
                 __builder3.OpenComponent<MudBlazor.MudItem>(6);
-                __builder3.AddComponentParameter(7, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>((12)));
+                __builder3.AddComponentParameter(7, "xs", 12);
                 __builder3.AddAttribute(8, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                     __builder4.OpenElement(9, "div");
                     // This bare attribute is the CSS isolation scope, letting the page's scoped
                     // styles apply to this div; it must match the page's stylesheet scope.
                     __builder4.AddAttribute(10, "b-ob69nbpia5");
                     __builder4.OpenComponent<MudBlazor.MudText>(11);
-                    __builder4.AddComponentParameter(12, "Typo", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(MudBlazor.Typo.h1));
-                    __builder4.AddComponentParameter(13, "Class", (object)("glow"));
+                    __builder4.AddComponentParameter(12, "Typo", MudBlazor.Typo.h1);
+                    __builder4.AddComponentParameter(13, "Class", "glow");
                     __builder4.AddAttribute(14, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5) => {
                         __builder5.AddContent(15, "Dashboard");
                     }
@@ -35,7 +35,7 @@ public class Dashboard : ComponentBase, IDisposable
                     __builder4.CloseComponent();
                     __builder4.AddMarkupContent(16, "\r\n                ");
                     __builder4.OpenComponent<MudBlazor.MudText>(17);
-                    __builder4.AddComponentParameter(18, "Typo", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(MudBlazor.Typo.body1));
+                    __builder4.AddComponentParameter(18, "Typo", MudBlazor.Typo.body1);
                     __builder4.AddAttribute(19, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5) => {
                         __builder5.AddContent(20, "Willkommen im SolviVik Installer Dashboard, ");
                         __builder5.OpenElement(21, "strong");
@@ -55,13 +55,13 @@ public class Dashboard : ComponentBase, IDisposable
                 __builder3.CloseComponent();
                 __builder3.AddMarkupContent(24, "\r\n\r\n        ");
                 __builder3.OpenComponent<MudBlazor.MudItem>(25);
-                __builder3.AddComponentParameter(26, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>((12)));
+                __builder3.AddComponentParameter(26, "xs", 12);
                 __builder3.AddAttribute(27, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                     __builder4.OpenComponent<MudBlazor.MudPaper>(28);
-                    __builder4.AddComponentParameter(29, "Class", (object)("pa-8"));
+                    __builder4.AddComponentParameter(29, "Class", "pa-8");
                     // Elevation 1 here, against 2 on the diagnostics page, gives the dashboard
                     // cards a flatter look.
-                    __builder4.AddComponentParameter(30, "Elevation", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>((1)));
+                    __builder4.AddComponentParameter(30, "Elevation", 1);
                     __builder4.AddAttribute(31, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5) => {
                         __builder5.OpenComponent<PrilaTo.SelvaVel.Razor.Pages.Dashboard.Components.CloudInfo>(32);
                         __builder5.CloseComponent();
@@ -73,11 +73,11 @@ public class Dashboard : ComponentBase, IDisposable
                 __builder3.CloseComponent();
                 __builder3.AddMarkupContent(33, "\r\n\r\n\r\n        ");
                 __builder3.OpenComponent<MudBlazor.MudItem>(34);
-                __builder3.AddComponentParameter(35, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>((12)));
+                __builder3.AddComponentParameter(35, "xs", 12);
                 __builder3.AddAttribute(36, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                     __builder4.OpenComponent<MudBlazor.MudPaper>(37);
-                    __builder4.AddComponentParameter(38, "Class", (object)("pa-8"));
-                    __builder4.AddComponentParameter(39, "Elevation", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>((1)));
+                    __builder4.AddComponentParameter(38, "Class", "pa-8");
+                    __builder4.AddComponentParameter(39, "Elevation", 1);
                     __builder4.AddAttribute(40, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder5) => {
                         __builder5.OpenComponent<PrilaTo.SelvaVel.Razor.Pages.Dashboard.Components.EasyjobInfo>(41);
                         __builder5.CloseComponent();

@@ -45,18 +45,18 @@ public class SystemCheckItem : ComponentBase
         // stylesheet for the item styles to apply.
         __builder.AddAttribute(2, "b-f1narjgodh");
         __builder.OpenComponent<MudBlazor.MudTimelineItem>(3);
-        __builder.AddComponentParameter(4, "Color", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(GetColor()));
-        __builder.AddComponentParameter(5, "Variant", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(MudBlazor.Variant.Outlined));
-        __builder.AddComponentParameter(6, "Size", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(MudBlazor.Size.Large));
+        __builder.AddComponentParameter(4, "Color", GetColor());
+        __builder.AddComponentParameter(5, "Variant", MudBlazor.Variant.Outlined);
+        __builder.AddComponentParameter(6, "Size", MudBlazor.Size.Large);
         __builder.AddAttribute(7, "ItemContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) =>
         {
             __builder2.OpenComponent<MudBlazor.MudAlert>(8);
-            __builder2.AddComponentParameter(9, "Severity", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(GetSeverity()));
-            __builder2.AddComponentParameter(10, "Icon", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(GetIcon()));
+            __builder2.AddComponentParameter(9, "Severity", GetSeverity());
+            __builder2.AddComponentParameter(10, "Icon", GetIcon());
             // In the Waiting state the alert hides its icon altogether, so the fallback icon from
             // GetIcon is only seen in states other than Waiting, Success, Warning and Error.
-            __builder2.AddComponentParameter(11, "NoIcon", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(TestState == TestState.Waiting));
-            __builder2.AddComponentParameter(12, "Variant", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(MudBlazor.Variant.Text));
+            __builder2.AddComponentParameter(11, "NoIcon", TestState == TestState.Waiting);
+            __builder2.AddComponentParameter(12, "Variant", MudBlazor.Variant.Text);
             __builder2.AddAttribute(13, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder3) =>
             {
                 __builder3.AddContent(14, ChildContent);

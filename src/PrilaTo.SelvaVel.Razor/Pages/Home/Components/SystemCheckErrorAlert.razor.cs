@@ -17,32 +17,32 @@ public class SystemCheckErrorAlert : ComponentBase
         // Sequence numbers in this tree must stay fixed per position, since Blazor diffs renders
         // by them; renumbering or reusing one forces subtrees to be rebuilt.
         __builder.OpenComponent<MudBlazor.MudAlert>(0);
-        __builder.AddComponentParameter(1, "Severity", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Severity>(MudBlazor.Severity.Error));
-        __builder.AddComponentParameter(2, "Variant", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Variant>(MudBlazor.Variant.Text));
+        __builder.AddComponentParameter(1, "Severity", MudBlazor.Severity.Error);
+        __builder.AddComponentParameter(2, "Variant", MudBlazor.Variant.Text);
         // The stock error icon is turned off so the row holds only the caller content and the
         // restart button.
-        __builder.AddComponentParameter(3, "NoIcon", (object)true);
+        __builder.AddComponentParameter(3, "NoIcon", true);
         __builder.AddAttribute(4, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
             __builder2.OpenComponent<MudBlazor.MudStack>(5);
-            __builder2.AddComponentParameter(6, "Row", (object)true);
-            __builder2.AddComponentParameter(7, "AlignItems", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.AlignItems?>(MudBlazor.AlignItems.Center));
+            __builder2.AddComponentParameter(6, "Row", true);
+            __builder2.AddComponentParameter(7, "AlignItems", MudBlazor.AlignItems.Center);
             __builder2.AddAttribute(8, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder3) => {
                 // When no ChildContent is passed the row shows only the button; a null fragment
                 // adds nothing.
                 __builder3.AddContent(9, ChildContent);
                 __builder3.AddMarkupContent(10, "\r\n        ");
                 __builder3.OpenComponent<MudBlazor.MudTooltip>(11);
-                __builder3.AddComponentParameter(12, "Text", (object)"Systemcheck erneut starten");
+                __builder3.AddComponentParameter(12, "Text", "Systemcheck erneut starten");
                 __builder3.AddAttribute(13, "ChildContent", (RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                     __builder4.OpenComponent<MudBlazor.MudIconButton>(14);
-                    __builder4.AddComponentParameter(15, "Icon", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(("material-symbols-outlined/restart_alt")));
-                    __builder4.AddComponentParameter(16, "Variant", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Variant>(MudBlazor.Variant.Outlined));
-                    __builder4.AddComponentParameter(17, "Size", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Size>(MudBlazor.Size.Small));
-                    __builder4.AddComponentParameter(18, "Color", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Color>(MudBlazor.Color.Error));
+                    __builder4.AddComponentParameter(15, "Icon", "material-symbols-outlined/restart_alt");
+                    __builder4.AddComponentParameter(16, "Variant", MudBlazor.Variant.Outlined);
+                    __builder4.AddComponentParameter(17, "Size", MudBlazor.Size.Small);
+                    __builder4.AddComponentParameter(18, "Color", MudBlazor.Color.Error);
                     // The click is bound straight to the injected service's CheckSystemAsync; the
                     // callback is created with this component as receiver, so the component
                     // rerenders after the returned task finishes.
-                    __builder4.AddComponentParameter(19, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Func<Task>(SystemCheckService.CheckSystemAsync))));
+                    __builder4.AddComponentParameter(19, "OnClick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, new Func<Task>(SystemCheckService.CheckSystemAsync)));
                     __builder4.CloseComponent();
                 }
                 ));
