@@ -20,7 +20,7 @@ public class SelvaVelRouteView : RouteView
 
         try
         {
-            if (!anonymous && IsFirstRender(routeData))
+            if (!anonymous && NeedsLogin(routeData))
             {
                 NavigationService.NavigateTo("/");
             }
@@ -28,12 +28,12 @@ public class SelvaVelRouteView : RouteView
         finally
         {
             // A page that sends the user back to "/" is not rendered on the way.
-            if (anonymous || !IsFirstRender(routeData))
+            if (anonymous || !NeedsLogin(routeData))
                 base.Render(builder);
         }
     }
 
-    private bool IsFirstRender(RouteData routeData)
+    private bool NeedsLogin(RouteData routeData)
     {
         return LoginService.LoggedInUser == null && routeData.PageType != typeof(Home);
     }
