@@ -15,10 +15,10 @@ namespace PrilaTo.SelvaVel.Razor.DataAccess
         {
             // Resolved on every call rather than in the constructor, so each context uses the
             // connection string current at creation.
-            var _connectionSettingsService = _serviceProvider.GetRequiredService<ConnectionSettingsService>();
+            var connectionSettingsService = _serviceProvider.GetRequiredService<ConnectionSettingsService>();
 
             var optionsBuilder = new DbContextOptionsBuilder<EasyjobContext>();
-            optionsBuilder.UseSqlServer(_connectionSettingsService.ConnectionString);
+            optionsBuilder.UseSqlServer(connectionSettingsService.ConnectionString);
 
             // The caller owns the returned context and must dispose it.
             return new EasyjobContext(optionsBuilder.Options);
