@@ -23,18 +23,18 @@ namespace PrilaTo.SelvaVel.Razor.Helpers
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         private struct WIN32_FIND_DATA
         {
-            public FileAttributes _dwFileAttributes;
-            public System.Runtime.InteropServices.ComTypes.FILETIME _ftCreationTime;
-            public System.Runtime.InteropServices.ComTypes.FILETIME _ftLastAccessTime;
-            public System.Runtime.InteropServices.ComTypes.FILETIME _ftLastWriteTime;
-            public uint _nFileSizeHigh;
-            public uint _nFileSizeLow;
-            public uint _dwReserved0;
-            public uint _dwReserved1;
+            public FileAttributes dwFileAttributes;
+            public System.Runtime.InteropServices.ComTypes.FILETIME ftCreationTime;
+            public System.Runtime.InteropServices.ComTypes.FILETIME ftLastAccessTime;
+            public System.Runtime.InteropServices.ComTypes.FILETIME ftLastWriteTime;
+            public uint nFileSizeHigh;
+            public uint nFileSizeLow;
+            public uint dwReserved0;
+            public uint dwReserved1;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
-            public string _cFileName;
+            public string cFileName;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 14)]
-            public string _cAlternateFileName;
+            public string cAlternateFileName;
         }
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
@@ -177,7 +177,7 @@ namespace PrilaTo.SelvaVel.Razor.Helpers
             {
                 do
                 {
-                    var name = findData._cFileName;
+                    var name = findData.cFileName;
                     if (name == "." || name == "..")
                         continue;
 
@@ -189,7 +189,7 @@ namespace PrilaTo.SelvaVel.Razor.Helpers
 
                     // Subfolders are skipped entirely when copySubDirs is false, so only the top
                     // level's files are copied.
-                    if ((findData._dwFileAttributes & FileAttributes.Directory) != 0)
+                    if ((findData.dwFileAttributes & FileAttributes.Directory) != 0)
                     {
                         if (copySubDirs)
                             DirectoryCopy(sourceFilePath, destFilePath, true);
@@ -287,12 +287,12 @@ namespace PrilaTo.SelvaVel.Razor.Helpers
             {
                 do
                 {
-                    var name = findData._cFileName;
+                    var name = findData.cFileName;
                     if (name == "." || name == "..")
                         continue;
 
                     // Nur Dateien hinzufügen, keine Verzeichnisse
-                    if ((findData._dwFileAttributes & FileAttributes.Directory) == 0)
+                    if ((findData.dwFileAttributes & FileAttributes.Directory) == 0)
                     {
                         files.Add(CombineLongPaths(directoryPath, name));
                     }
@@ -321,12 +321,12 @@ namespace PrilaTo.SelvaVel.Razor.Helpers
             {
                 do
                 {
-                    var name = findData._cFileName;
+                    var name = findData.cFileName;
                     if (name == "." || name == "..")
                         continue;
 
                     // Nur Verzeichnisse hinzufügen, keine Dateien
-                    if ((findData._dwFileAttributes & FileAttributes.Directory) != 0)
+                    if ((findData.dwFileAttributes & FileAttributes.Directory) != 0)
                     {
                         directories.Add(CombineLongPaths(directoryPath, name));
                     }
@@ -398,20 +398,20 @@ namespace PrilaTo.SelvaVel.Razor.Helpers
             {
                 do
                 {
-                    var name = findData._cFileName;
+                    var name = findData.cFileName;
                     if (name == "." || name == "..")
                         continue;
 
                     var fullPath = CombineLongPaths(path, name);
 
-                    if ((findData._dwFileAttributes & (FileAttributes.Directory | FileAttributes.ReparsePoint)) == (FileAttributes.Directory | FileAttributes.ReparsePoint))
+                    if ((findData.dwFileAttributes & (FileAttributes.Directory | FileAttributes.ReparsePoint)) == (FileAttributes.Directory | FileAttributes.ReparsePoint))
                     {
                         // A junction or symbolic link to a folder: only the link goes, never what it
                         // points to.
                         if (!RemoveDirectoryW(fullPath))
                             throw new Win32Exception(Marshal.GetLastWin32Error(), $"Failed to remove link '{fullPath}'.");
                     }
-                    else if ((findData._dwFileAttributes & FileAttributes.Directory) != 0)
+                    else if ((findData.dwFileAttributes & FileAttributes.Directory) != 0)
                     {
                         // Subfolders are emptied and removed depth-first before their parent's own
                         // removal below.
