@@ -291,7 +291,7 @@ public class SystemCheckContent : ComponentBase, IDisposable
         }
 
         BuildInfoRow(builder, "Companies", ActivationInfoService.Companies);
-        BuildInfoRow(builder, "WebApp", ActivationInfoService);
+        BuildInfoRow(builder, "WebApp", ActivationInfoService.WebApp);
         BuildInfoRow(builder, "Scanner", ActivationInfoService.Scanner);
         BuildInfoRow(builder, "OBU", ActivationInfoService.OBU);
         BuildInfoRow(builder, "RPstock", ActivationInfoService.RPstock);
