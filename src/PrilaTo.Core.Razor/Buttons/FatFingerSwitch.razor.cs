@@ -16,7 +16,7 @@ public class FatFingerSwitch : ComponentBase
         builder.AddAttribute(1, "class", "fat-finger-switch");
         builder.OpenComponent<MudStack>(2);
         builder.AddComponentParameter(3, "Row", true);
-        builder.AddComponentParameter(4, "AlignItems", (AlignItems?)AlignItems.Center);
+        builder.AddComponentParameter(4, "AlignItems", AlignItems.Center);
         // The stack content is a nested fragment with its own sequence numbers, which must stay
         // constant for the diff to match elements across renders.
         builder.AddAttribute(5, "ChildContent", (RenderFragment)(stack =>

@@ -129,7 +129,7 @@ namespace PrilaTo.Core.Razor.Lists
             builder.OpenComponent<MudStack>(3);
             builder.AddComponentParameter(4, "Row", true);
             builder.AddComponentParameter(5, "Spacing", 4);
-            builder.AddComponentParameter(6, "AlignItems", (AlignItems?)AlignItems);
+            builder.AddComponentParameter(6, "AlignItems", AlignItems);
             builder.AddAttribute(7, "ChildContent", (RenderFragment)(content =>
             {
                 // Selected wins over Indeterminate. An item with both flags set shows the selected

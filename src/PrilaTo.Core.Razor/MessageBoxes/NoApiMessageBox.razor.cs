@@ -23,7 +23,7 @@ public class NoApiMessageBox : ComponentBase
         {
             title.OpenComponent<MudStack>(2);
             title.AddComponentParameter(3, "Row", true);
-            title.AddComponentParameter(4, "AlignItems", (AlignItems?)AlignItems.Center);
+            title.AddComponentParameter(4, "AlignItems", AlignItems.Center);
             title.AddAttribute(5, "ChildContent", (RenderFragment)(row =>
             {
                 row.OpenComponent<MudIcon>(6);

@@ -24,8 +24,8 @@ namespace PrilaTo.Core.Razor.Spinner
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudStack>(0);
-            builder.AddComponentParameter(1, "AlignItems", (AlignItems?)AlignItems.Center);
-            builder.AddComponentParameter(2, "Justify", (Justify?)Justify.Center);
+            builder.AddComponentParameter(1, "AlignItems", AlignItems.Center);
+            builder.AddComponentParameter(2, "Justify", Justify.Center);
             // Caller classes are appended after mud-height-full, so they add to the full height
             // rather than replace it. A null Class just leaves a trailing space.
             builder.AddComponentParameter(3, "Class", "mud-height-full " + Class);

@@ -47,7 +47,7 @@ public class UserRightDialog : ComponentBase
 	{
 		builder.OpenComponent<MudStack>(0);
 		builder.AddComponentParameter(1, "Row", true);
-		builder.AddComponentParameter(2, "AlignItems", (AlignItems?)AlignItems.Center);
+		builder.AddComponentParameter(2, "AlignItems", AlignItems.Center);
 		builder.AddAttribute(3, "ChildContent", (RenderFragment)(titleRow =>
 		{
 			titleRow.OpenComponent<MudIconButton>(0);
@@ -116,15 +116,15 @@ public class UserRightDialog : ComponentBase
 					item.OpenComponent<MudStack>(0);
 					item.AddComponentParameter(1, "Row", true);
 					item.AddComponentParameter(2, "Spacing", 1);
-					item.AddComponentParameter(3, "AlignItems", (AlignItems?)AlignItems.Center);
+					item.AddComponentParameter(3, "AlignItems", AlignItems.Center);
 					item.AddAttribute(4, "ChildContent", (RenderFragment)(row =>
 					{
 						row.OpenComponent<MudChip<string>>(0);
-						row.AddComponentParameter(1, "Label", (bool?)false);
+						row.AddComponentParameter(1, "Label", false);
 						row.AddComponentParameter(2, "Style", "min-width: 50px;");
-						row.AddComponentParameter(3, "Variant", (Variant?)Variant.Filled);
-						row.AddComponentParameter(4, "Color", (Color?)(group.IsSelected ? Color.Success : Color.Default));
-						row.AddComponentParameter(5, "Size", (Size?)Size.Small);
+						row.AddComponentParameter(3, "Variant", Variant.Filled);
+						row.AddComponentParameter(4, "Color", group.IsSelected ? Color.Success : Color.Default);
+						row.AddComponentParameter(5, "Size", Size.Small);
 						row.AddComponentParameter(6, "Icon", "material-symbols-outlined/person");
 						row.AddComponentParameter(7, "Class", "ml-n1");
 						row.AddAttribute(8, "ChildContent", (RenderFragment)(chip => chip.AddContent(0, group.Members.Count)));
@@ -174,15 +174,15 @@ public class UserRightDialog : ComponentBase
 						column.OpenComponent<MudStack>(1);
 						column.AddComponentParameter(2, "Row", true);
 						column.AddComponentParameter(3, "Spacing", 0);
-						column.AddComponentParameter(4, "Wrap", (Wrap?)Wrap.Wrap);
+						column.AddComponentParameter(4, "Wrap", Wrap.Wrap);
 						column.AddAttribute(5, "ChildContent", (RenderFragment)(chips =>
 						{
 							foreach (var group in individual.UserGroups)
 							{
 								chips.OpenComponent<MudChip<string>>(0);
-								chips.AddComponentParameter(1, "Variant", (Variant?)Variant.Filled);
-								chips.AddComponentParameter(2, "Color", (Color?)(group.IsSelected ? Color.Success : Color.Default));
-								chips.AddComponentParameter(3, "Size", (Size?)Size.Small);
+								chips.AddComponentParameter(1, "Variant", Variant.Filled);
+								chips.AddComponentParameter(2, "Color", group.IsSelected ? Color.Success : Color.Default);
+								chips.AddComponentParameter(3, "Size", Size.Small);
 								chips.AddComponentParameter(4, "Icon", "material-symbols-outlined/group");
 								chips.AddAttribute(5, "ChildContent", (RenderFragment)(chip => chip.AddContent(0, group.User.DisplayName)));
 								chips.CloseComponent();
@@ -216,8 +216,8 @@ public class UserRightDialog : ComponentBase
 					paper.OpenComponent<MudStack>(0);
 					paper.AddComponentParameter(1, "Row", true);
 					paper.AddComponentParameter(2, "Spacing", 8);
-					paper.AddComponentParameter(3, "AlignItems", (AlignItems?)AlignItems.Center);
-					paper.AddComponentParameter(4, "Justify", (Justify?)Justify.FlexStart);
+					paper.AddComponentParameter(3, "AlignItems", AlignItems.Center);
+					paper.AddComponentParameter(4, "Justify", Justify.FlexStart);
 					paper.AddAttribute(5, "ChildContent", (RenderFragment)(legend =>
 					{
 						AddLegendEntry(legend, 0, "material-symbols-outlined/check_box_outline_blank", Color.Default, "Keine Berechtigung");
@@ -296,7 +296,7 @@ public class UserRightDialog : ComponentBase
 		builder.OpenComponent<MudStack>(0);
 		builder.AddComponentParameter(1, "Row", true);
 		builder.AddComponentParameter(2, "Spacing", 2);
-		builder.AddComponentParameter(3, "AlignItems", (AlignItems?)AlignItems.Center);
+		builder.AddComponentParameter(3, "AlignItems", AlignItems.Center);
 		builder.AddAttribute(4, "ChildContent", (RenderFragment)(entry =>
 		{
 			entry.OpenComponent<MudIcon>(0);

@@ -74,7 +74,7 @@ public class FatFingerNumerics : ComponentBase
             quantity.OpenComponent<MudTextField<int>>(14);
             // The "000" pattern mask limits typed input to three digits, so manual entry stays in
             // 0 to 999.
-            quantity.AddComponentParameter(15, "Mask", (IMask)new PatternMask("000"));
+            quantity.AddComponentParameter(15, "Mask", new PatternMask("000"));
             quantity.AddComponentParameter(16, "Value", Quantity);
             // Typed values go straight to the parent's QuantityChanged and do not update the local
             // Quantity; only the buttons update it before raising the event.

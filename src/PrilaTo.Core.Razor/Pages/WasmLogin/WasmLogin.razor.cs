@@ -82,7 +82,7 @@ public class WasmLogin : ComponentBase
         {
             builder.OpenComponent<MudStack>(18);
             builder.AddComponentParameter(19, "Spacing", 8);
-            builder.AddComponentParameter(20, "AlignItems", (AlignItems?)AlignItems.Center);
+            builder.AddComponentParameter(20, "AlignItems", AlignItems.Center);
             builder.AddAttribute(21, "ChildContent", (RenderFragment)(stack =>
             {
                 stack.OpenComponent<MudAlert>(22);
@@ -94,7 +94,7 @@ public class WasmLogin : ComponentBase
                 {
                     alert.OpenComponent<MudStack>(28);
                     alert.AddComponentParameter(29, "Spacing", 8);
-                    alert.AddComponentParameter(30, "AlignItems", (AlignItems?)AlignItems.Center);
+                    alert.AddComponentParameter(30, "AlignItems", AlignItems.Center);
                     alert.AddAttribute(31, "ChildContent", (RenderFragment)(texts =>
                     {
                         texts.OpenComponent<MudText>(32);
@@ -115,8 +115,8 @@ public class WasmLogin : ComponentBase
                 stack.CloseComponent();
                 stack.OpenComponent<MudStack>(45);
                 stack.AddComponentParameter(46, "Row", true);
-                stack.AddComponentParameter(47, "AlignItems", (AlignItems?)AlignItems.Center);
-                stack.AddComponentParameter(48, "Justify", (Justify?)Justify.Center);
+                stack.AddComponentParameter(47, "AlignItems", AlignItems.Center);
+                stack.AddComponentParameter(48, "Justify", Justify.Center);
                 stack.AddComponentParameter(49, "Class", "wfull");
                 stack.AddComponentParameter(50, "Style", "overflow: visible;");
                 stack.AddAttribute(51, "ChildContent", (RenderFragment)(row =>

@@ -27,8 +27,8 @@ public class Forbidden : ComponentBase
         builder.AddAttribute(3, "ChildContent", (RenderFragment)(container =>
         {
             container.OpenComponent<MudStack>(4);
-            container.AddComponentParameter(5, "AlignItems", (AlignItems?)AlignItems.Center);
-            container.AddComponentParameter(6, "Justify", (Justify?)Justify.Center);
+            container.AddComponentParameter(5, "AlignItems", AlignItems.Center);
+            container.AddComponentParameter(6, "Justify", Justify.Center);
             container.AddComponentParameter(7, "Class", "mud-height-full");
             container.AddAttribute(8, "ChildContent", (RenderFragment)(outer =>
             {
@@ -38,7 +38,7 @@ public class Forbidden : ComponentBase
                 {
                     paper.OpenComponent<MudStack>(12);
                     paper.AddComponentParameter(13, "Spacing", 8);
-                    paper.AddComponentParameter(14, "AlignItems", (AlignItems?)AlignItems.Center);
+                    paper.AddComponentParameter(14, "AlignItems", AlignItems.Center);
                     paper.AddAttribute(15, "ChildContent", (RenderFragment)(stack =>
                     {
                         stack.OpenComponent<MudText>(16);
