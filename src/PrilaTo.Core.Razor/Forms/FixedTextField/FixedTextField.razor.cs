@@ -72,7 +72,7 @@ namespace PrilaTo.Core.Razor.Forms.FixedTextField
             builder.AddAttribute(2, "b-7s73p88o88");
             builder.OpenComponent<MudTextField<string>>(3);
             builder.AddComponentParameter(4, "Text", Text);
-            builder.AddComponentParameter(5, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ClearText)));
+            builder.AddComponentParameter(5, "OnClearButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, ClearText));
             builder.AddComponentParameter(6, "FullWidth", FullWidth);
             builder.AddComponentParameter(7, "Disabled", Disabled);
             builder.AddComponentParameter(8, "Required", Required);
@@ -85,8 +85,8 @@ namespace PrilaTo.Core.Razor.Forms.FixedTextField
             // without further input. TextChanged therefore does not fire once per keystroke.
             builder.AddComponentParameter(14, "DebounceInterval", 333d);
             builder.AddComponentParameter(15, "Immediate", true);
-            builder.AddComponentParameter(16, "ValueChanged", EventCallback.Factory.Create<string>(this, new Func<string, Task>(OnTextChanged)));
-            builder.AddComponentParameter(17, "OnKeyDown", EventCallback.Factory.Create<KeyboardEventArgs>(this, new Action<KeyboardEventArgs>(EnterKeyPressed)));
+            builder.AddComponentParameter(16, "ValueChanged", EventCallback.Factory.Create<string>(this, OnTextChanged));
+            builder.AddComponentParameter(17, "OnKeyDown", EventCallback.Factory.Create<KeyboardEventArgs>(this, EnterKeyPressed));
             builder.AddComponentParameter(18, "Label", Label);
             builder.AddComponentParameter(19, "Variant", Variant);
             builder.AddComponentParameter(20, "Adornment", Adornment);

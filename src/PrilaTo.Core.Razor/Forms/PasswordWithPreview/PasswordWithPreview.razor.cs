@@ -54,8 +54,8 @@ namespace PrilaTo.Core.Razor.Forms.PasswordWithPreview
             builder.OpenComponent<MudTextField<string>>(3);
             builder.AddComponentParameter(4, "Value", Password);
             // Immediate below makes this fire on every keystroke, not only on blur.
-            builder.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<string>(this, new Func<string, Task>(ValueChanged)));
-            builder.AddComponentParameter(6, "onkeypress", EventCallback.Factory.Create<KeyboardEventArgs>(this, new Action<KeyboardEventArgs>(SubmitIfEnter)));
+            builder.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<string>(this, ValueChanged));
+            builder.AddComponentParameter(6, "onkeypress", EventCallback.Factory.Create<KeyboardEventArgs>(this, SubmitIfEnter));
             builder.AddComponentParameter(7, "Disabled", Disabled);
             builder.AddComponentParameter(8, "Label", GetLabel());
             builder.AddComponentParameter(9, "Placeholder", GetLabel());
@@ -67,7 +67,7 @@ namespace PrilaTo.Core.Razor.Forms.PasswordWithPreview
             builder.AddComponentParameter(15, "InputType", _inputType);
             builder.AddComponentParameter(16, "Adornment", Adornment.End);
             builder.AddComponentParameter(17, "AdornmentIcon", _passwordVisibilityIcon);
-            builder.AddComponentParameter(18, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(TogglePasswordVisibility)));
+            builder.AddComponentParameter(18, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, TogglePasswordVisibility));
             builder.AddComponentParameter(19, "AdornmentAriaLabel", "Passwort anzeigen");
             builder.AddComponentParameter(20, "Typo", Typo.body1);
             // The reference exists only after the first render, which is why focusing waits for
