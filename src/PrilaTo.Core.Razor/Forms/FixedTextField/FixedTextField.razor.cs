@@ -15,7 +15,7 @@ namespace PrilaTo.Core.Razor.Forms.FixedTextField
         #region Fields
         private bool _success;
         private bool _error;
-        private MudTextField<string> _textFiled = null!;
+        private MudTextField<string> _textField = null!;
         #endregion
 
         #region Properties
@@ -92,7 +92,7 @@ namespace PrilaTo.Core.Razor.Forms.FixedTextField
             builder.AddComponentParameter(20, "Adornment", Adornment);
             builder.AddComponentParameter(21, "AdornmentText", AdornmentText);
             builder.AddComponentParameter(22, "AdornmentIcon", AdornmentIcon);
-            builder.AddComponentReferenceCapture(23, value => _textFiled = (MudTextField<string>)value);
+            builder.AddComponentReferenceCapture(23, value => _textField = (MudTextField<string>)value);
             builder.CloseComponent();
             builder.CloseElement();
         }
@@ -105,7 +105,7 @@ namespace PrilaTo.Core.Razor.Forms.FixedTextField
         {
             if (args.Key != "Enter") return;
 
-            await _textFiled.BlurAsync();
+            await _textField.BlurAsync();
             await OnPressedEnter.InvokeAsync();
         }
 
@@ -116,7 +116,7 @@ namespace PrilaTo.Core.Razor.Forms.FixedTextField
         private async Task ClearText()
         {
             Text = "";
-            await _textFiled.BlurAsync();
+            await _textField.BlurAsync();
             await TextChanged.InvokeAsync(Text);
         }
 
