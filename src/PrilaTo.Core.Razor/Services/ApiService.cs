@@ -138,7 +138,7 @@ public class ApiService
                 return null;
             }
 
-            await LoginInternalAysnc(idUserInt, authenticateResponse);
+            await LoginInternalAsync(idUserInt, authenticateResponse);
 
             return authenticateResponse;
         }
@@ -185,7 +185,7 @@ public class ApiService
                 return null;
             }        
             
-            await LoginInternalAysnc(idUser, authenticateResponse);
+            await LoginInternalAsync(idUser, authenticateResponse);
 
             return authenticateResponse;
         }
@@ -200,7 +200,7 @@ public class ApiService
     /// Order matters: the response and expiry are stored first so GetUserAsync can send an
     /// authenticated request.
     /// </summary>
-    private async Task LoginInternalAysnc(int idUser, AuthenticateResponse authenticateResponse)
+    private async Task LoginInternalAsync(int idUser, AuthenticateResponse authenticateResponse)
     {
         _authenticateResponse = authenticateResponse;
         _expiresAtUtc = GetTokenExpiryDate(_authenticateResponse.AccessToken);
