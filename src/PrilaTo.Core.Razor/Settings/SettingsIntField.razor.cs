@@ -87,11 +87,11 @@ namespace PrilaTo.Core.Razor.Settings
 
                 // A null result means no stored setting, so Number and Value keep their parameter
                 // values and the parent is not notified.
-                var joinLevel = await MsPropertyService.GetIntAsync(Name);
-                if (joinLevel != null)
+                var storedNumber = await MsPropertyService.GetIntAsync(Name);
+                if (storedNumber != null)
                 {
-                    Number = joinLevel;
-                    Value = joinLevel;
+                    Number = storedNumber;
+                    Value = storedNumber;
 
                     // ValueChanged is a nullable struct here, so null means no callback was bound
                     // at all.

@@ -29,10 +29,10 @@ public partial class SettingsNumeric
             _loading = true;
             // Shows the skeleton while the stored value loads.
             StateHasChanged();
-            var valor = await MsPropertyService.GetIntAsync(Name); ;
-            if (valor.HasValue)
+            var storedValue = await MsPropertyService.GetIntAsync(Name); ;
+            if (storedValue.HasValue)
             {
-                Value = (int)valor.Value;
+                Value = (int)storedValue.Value;
                 // Passes the stored value to the parent; with nothing stored, the passed Value
                 // stays.
                 await ValueChanged.InvokeAsync(Value);
