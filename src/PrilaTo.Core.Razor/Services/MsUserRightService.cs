@@ -27,8 +27,8 @@ namespace PrilaTo.Core.Razor.Services
             try
             {
                 // Omitting the type, or passing an empty one, requests every user right.
-                string hasType = string.IsNullOrEmpty(type) ? string.Empty : "?type=" + type;
-                var requestUri = "api.ms/userrights" + hasType;
+                string typeQuery = string.IsNullOrEmpty(type) ? string.Empty : "?type=" + type;
+                var requestUri = "api.ms/userrights" + typeQuery;
                 return await _apiService.GetAsync<List<MsUserRightDto>>(requestUri);
             }
             catch (Exception ex)
