@@ -137,7 +137,7 @@ namespace PrilaTo.Core.Razor.Settings
                 }
             }
 
-            Value = (int?)Number;
+            Value = Number;
 
             if (ValueChanged !=null)
             {

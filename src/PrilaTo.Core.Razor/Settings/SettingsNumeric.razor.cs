@@ -32,7 +32,7 @@ public partial class SettingsNumeric
             var storedValue = await MsPropertyService.GetIntAsync(Name); ;
             if (storedValue.HasValue)
             {
-                Value = (int)storedValue.Value;
+                Value = storedValue.Value;
                 // Passes the stored value to the parent; with nothing stored, the passed Value
                 // stays.
                 await ValueChanged.InvokeAsync(Value);
