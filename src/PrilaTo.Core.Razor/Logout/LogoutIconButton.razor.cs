@@ -13,6 +13,6 @@ public partial class LogoutIconButton : ComponentBase
         // Opens full screen without a header; the dialog draws its own greeting and both choices.
         var options = new DialogOptions() { NoHeader = true, FullScreen = true };
         // The result is ignored; signing out happens inside the dialog itself.
-        _ = await DialogService.ShowAsync<LogoutDialog>("", options); ;
+        _ = await DialogService.ShowAsync<LogoutDialog>("", options);
     }
 }

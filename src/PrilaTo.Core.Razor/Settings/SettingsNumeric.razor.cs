@@ -29,7 +29,7 @@ public partial class SettingsNumeric
             _loading = true;
             // Shows the skeleton while the stored value loads.
             StateHasChanged();
-            var storedValue = await MsPropertyService.GetIntAsync(Name); ;
+            var storedValue = await MsPropertyService.GetIntAsync(Name);
             if (storedValue.HasValue)
             {
                 Value = storedValue.Value;
