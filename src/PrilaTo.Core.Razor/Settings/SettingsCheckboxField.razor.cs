@@ -17,12 +17,12 @@ namespace PrilaTo.Core.Razor.Settings
         /// <summary>
         /// Gets or sets the text displayed for the checkbox label.
         /// </summary>
-        [ParameterAttribute] [EditorRequired] public string Text { get; set; } = string.Empty;
+        [Parameter] [EditorRequired] public string Text { get; set; } = string.Empty;
 
         /// <summary>
         /// Gets or sets the name of the setting property.
         /// </summary>
-        [ParameterAttribute] public string? Name { get; set; }
+        [Parameter] public string? Name { get; set; }
 
         /// <summary>
         /// Gets or sets the supplementary information or description that provides additional context about the

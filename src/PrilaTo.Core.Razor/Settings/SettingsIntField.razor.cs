@@ -19,22 +19,22 @@ namespace PrilaTo.Core.Razor.Settings
         /// <summary>
         /// Gets or sets the value associated with the specified key injected from MsPropertyService.
         /// </summary>
-        [ParameterAttribute] public int? Value { get; set; }
+        [Parameter] public int? Value { get; set; }
 
         /// <summary>
         /// Gets or sets the name of the setting property.
         /// </summary>
-        [ParameterAttribute] public string? Name { get; set; }
+        [Parameter] public string? Name { get; set; }
 
         /// <summary>
         /// Gets or sets the caption associated with this instance.
         /// </summary>
-        [ParameterAttribute] [EditorRequired] public string Caption { get; set; } = string.Empty;
+        [Parameter] [EditorRequired] public string Caption { get; set; } = string.Empty;
 
         /// <summary>
         /// Gets or sets the numeric value associated with this instance.
         /// </summary>
-        [ParameterAttribute] public int? Number { get; set; } = 0;
+        [Parameter] public int? Number { get; set; } = 0;
 
         /// <summary>
         /// Gets or sets the minimum allowed value for the property.

@@ -25,12 +25,12 @@ namespace PrilaTo.Core.Razor.Settings
         /// <summary>
         /// Gets or sets the text label associated with the control.
         /// </summary>
-        [ParameterAttribute] public string? Label { get; set; }
+        [Parameter] public string? Label { get; set; }
 
         /// <summary>
         /// Gets or sets the name of the setting property.
         /// </summary>
-        [ParameterAttribute] public string? Name { get; set; }
+        [Parameter] public string? Name { get; set; }
         
         /// <summary>
         /// Gets or sets a value indicating whether the changes made to the control are automatically saved.

@@ -13,17 +13,17 @@ namespace PrilaTo.Core.Razor.Settings
         /// <summary>
         /// Gets or sets the name of the setting property.
         /// </summary>
-        [ParameterAttribute] public string Name { get; set; } = string.Empty;
+        [Parameter] public string Name { get; set; } = string.Empty;
 
         /// <summary>
         /// Gets or sets the caption associated with this instance.
         /// </summary>
-        [ParameterAttribute] [EditorRequired] public string Caption { get; set; } = string.Empty;
+        [Parameter] [EditorRequired] public string Caption { get; set; } = string.Empty;
 
         /// <summary>
         /// Gets or sets the text associated with this instance.
         /// </summary>
-        [ParameterAttribute] public string Text { get; set; } = string.Empty;
+        [Parameter] public string Text { get; set; } = string.Empty;
 
         /// <summary>
         /// Gets or sets the maximum number of lines of text displayed.

@@ -9,12 +9,12 @@ namespace PrilaTo.Core.Razor.Settings
         /// <summary>
         /// Gets or sets the named type associated with this instance.
         /// </summary>
-        [ParameterAttribute][EditorRequired] public string Type { get; set; } = string.Empty;
+        [Parameter][EditorRequired] public string Type { get; set; } = string.Empty;
 
         /// <summary>
         /// Gets or sets the caption associated with this instance.
         /// </summary>
-        [ParameterAttribute][EditorRequired] public string Caption { get; set; } = string.Empty;
+        [Parameter][EditorRequired] public string Caption { get; set; } = string.Empty;
 
         [Inject] private IDialogService DialogService { get; set; } = null!;
 

@@ -8,6 +8,6 @@ namespace PrilaTo.Core.Razor.Settings
         /// <summary>
         /// Gets or sets the collection of user rights associated with the user.
         /// </summary>
-        [ParameterAttribute] public List<MsUserRightDto>? UserRights { get; set; }
+        [Parameter] public List<MsUserRightDto>? UserRights { get; set; }
     }
 }
