@@ -17,7 +17,7 @@ namespace PrilaTo.Core.Razor.Pages.WasmLogin;
 public class WasmLogin : ComponentBase
 {
     [Inject] private NavigationManager NavigationManager { get; set; } = null!;
-    [Inject] private MsLoggingService<global::PrilaTo.Core.Razor.Pages.WasmLogin.WasmLogin> MsLoggingService { get; set; } = null!;
+    [Inject] private MsLoggingService<WasmLogin> MsLoggingService { get; set; } = null!;
     [Inject] private MsSnackbarService MsSnackbarService { get; set; } = null!;
     [Inject] private ApiService ApiService { get; set; } = null!;
     [Inject] private ApplicationService ApplicationService { get; set; } = null!;
