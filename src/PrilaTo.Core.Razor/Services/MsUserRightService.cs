@@ -133,8 +133,7 @@ namespace PrilaTo.Core.Razor.Services
                 var requestUri = "api.ms/userrights" + $"/{type}/users/{idUser}";
                 // A failed request returns null rather than false, so callers can tell an error
                 // from a missing right.
-                var result = await _apiService.GetAsync<bool>(requestUri);
-                return result;
+                return await _apiService.GetAsync<bool>(requestUri);
             }
             catch (Exception ex)
             {
