@@ -12,7 +12,7 @@ public enum AnimationEvent
 }
 
 /// <summary>
-/// Lowercased into the trigger attribute, e.g. LoopOnHover becomes "looponhover".
+/// Lowercased into the trigger attribute, words joined by hyphens, e.g. LoopOnHover becomes "loop-on-hover".
 /// </summary>
 public enum AnimationTrigger
 {
