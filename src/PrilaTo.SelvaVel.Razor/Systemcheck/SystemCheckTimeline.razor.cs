@@ -28,7 +28,7 @@ public class SystemCheckTimeline : ComponentBase, IDisposable
         __builder.AddAttribute(1, "class", "system-check  mud-height-full");
         __builder.OpenComponent<MudBlazor.MudStack>(2);
         __builder.AddComponentParameter(3, "Spacing", 8);
-        __builder.AddComponentParameter(4, "AlignItems", new MudBlazor.AlignItems?(MudBlazor.AlignItems.Center));
+        __builder.AddComponentParameter(4, "AlignItems", MudBlazor.AlignItems.Center);
         __builder.AddComponentParameter(5, "Class", "my-4");
         // Child content is passed as a render fragment, so the nested builders get their own names
         // but share the sequence range of the enclosing component.

@@ -42,7 +42,7 @@ public class SystemCheckErrorAlert : ComponentBase
                     // The click is bound straight to the injected service's CheckSystemAsync; the
                     // callback is created with this component as receiver, so the component
                     // rerenders after the returned task finishes.
-                    __builder4.AddComponentParameter(19, "OnClick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, new Func<Task>(SystemCheckService.CheckSystemAsync)));
+                    __builder4.AddComponentParameter(19, "OnClick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, SystemCheckService.CheckSystemAsync));
                     __builder4.CloseComponent();
                 }
                 ));
